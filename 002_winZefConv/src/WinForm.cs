@@ -635,7 +635,7 @@ namespace winZefConv
 			tabControl1.TabPages.Remove(this.TabVorlage);
 			this.listBoxBookNames.Items.Clear();
 			ArrayList BookNamesShort;
-			MapBnames.GetShortBookNamesList(out BookNamesShort,"german",biblePortion.complete); 
+			MapBnames.GetShortBookNamesList(out BookNamesShort,"german",biblePortion.all); 
 			
 			this.listBoxBookNames.Items.Add ("alles");
 			foreach(string bookname in BookNamesShort) listBoxBookNames.Items.Add(bookname);
@@ -664,12 +664,12 @@ namespace winZefConv
 			t.Columns["Buchnummer"].DataType = Type.GetType("System.Int16");
 
 
-			readBookNames();
-			buttonVorlageSpeich.Enabled = false;
-			vorlageChanged = false;
 			// Writes a template file for every language the name table lists that has no file yet.
 			// Existing files are never overwritten.
 			makeTemplates();
+			readBookNames();
+			buttonVorlageSpeich.Enabled = false;
+			vorlageChanged = false;
 
 			statusBar1.Text = "CalveRix Version: " + NewBible.DllVersion;
 			
@@ -891,8 +891,8 @@ namespace winZefConv
 						wrvorl = File.CreateText(AppDir + @"\template\" + Lang + templateSuffix);
 						wrvorl.WriteLine("<Buchnamen>");
 						ArrayList BookNamesLong, BookNamesShort;
-						MapBnames.GetLongBookNamesList(out BookNamesLong, Lang, biblePortion.complete); 
-						MapBnames.GetShortBookNamesList(out BookNamesShort, Lang, biblePortion.complete); 
+						MapBnames.GetLongBookNamesList(out BookNamesLong, Lang, biblePortion.all); 
+						MapBnames.GetShortBookNamesList(out BookNamesShort, Lang, biblePortion.all); 
 						int i=0;
 						for (int x = 0;x < BookNamesLong.Count;x++)
 						{
@@ -1285,7 +1285,7 @@ namespace winZefConv
 					if(!drive.StartsWith("A")) // überspringen des unnötigen Lese-Versuches auf dem A:
 						if (File.Exists(drive + @"bibel\at\B001K001.htm"))
 						{
-							source = drive + @"bibel\";
+							source = Path.Combine(drive, "bibel");
 							break;
 						}
 				}
