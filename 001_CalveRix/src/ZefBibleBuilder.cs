@@ -106,10 +106,8 @@ namespace CalveRix
                     node.InnerText = "no content";
                     Information.AppendChild(node);
                 }
-                // Inserting after the root places INFORMATION outside the document element, and
-                // XmlDocument rejects a second root element; the exception is caught, so the
-                // Dublin Core defaults are not added.
-                FXmlBible.InsertAfter(Information, FXmlBible.DocumentElement);
+                // INFORMATION with the Dublin Core defaults is the first child of XMLBIBLE.
+                FXmlBible.DocumentElement.AppendChild(Information);
                 EventArgs e = new EventArgs();
                 OnBibleLoaded(this, e);
             }
@@ -1750,8 +1748,8 @@ namespace CalveRix
 
                 // Files of the "at" directory come before those of "nt", each in the order
                 // GetFiles returns them, and verses are added in that order.
-                string[] AT = Directory.GetFiles(Dir + "\\at", "*.htm");
-                string[] NT = Directory.GetFiles(Dir + "\\nt", "*.htm");
+                string[] AT = Directory.GetFiles(Path.Combine(Dir, "at"), "*.htm");
+                string[] NT = Directory.GetFiles(Path.Combine(Dir, "nt"), "*.htm");
 
                 foreach(string st in AT)
                     AL2.Add(st);
@@ -2214,8 +2212,8 @@ namespace CalveRix
                 // subdirectories and sets the SmartCard metadata.
                 EUEAddInfos();
 
-                string[] AT = Directory.GetFiles(Dir + "\\at", "*.htm");
-                string[] NT = Directory.GetFiles(Dir + "\\nt", "*.htm");
+                string[] AT = Directory.GetFiles(Path.Combine(Dir, "at"), "*.htm");
+                string[] NT = Directory.GetFiles(Path.Combine(Dir, "nt"), "*.htm");
                 foreach (string st in AT)
                     AL2.Add(st);
                 foreach (string st in NT)
