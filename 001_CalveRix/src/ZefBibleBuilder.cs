@@ -939,6 +939,7 @@ namespace CalveRix
                 }
                 // The tags are put in only after all verses exist, because AddAElement2Chapter
                 // places each one next to its VERS node and drops it when that node is missing.
+                srl.Flush();
                 CommonAssoZef(Path2VplFile);
                 srl.Close();
             }
@@ -958,7 +959,7 @@ namespace CalveRix
             string par = Iline.Substring(0, Iline.IndexOf(" "));
             string specTag = Iline.Replace(par, "");
             if (par.ToLower() == "title")
-                SetAttributeOnXMLBIBLE(attXmlBible.biblename, specTag);
+                SetAttributeOnXMLBIBLE(attXmlBible.biblename, specTag.Trim());
 
             SetDublinCore( (dublinCore)Enum.Parse(typeof(dublinCore), par.Trim(), true), specTag.Trim());
         }
@@ -1388,10 +1389,11 @@ namespace CalveRix
                 string Line;
                 ArrayList AL = new ArrayList();
                 string[] split;
-                string Bn,Chapter,VersesNumber,intLine;
+                string Bn,Chapter,VersesNumber,intLine,Pending = null;
                 char[] delimiter = ":".ToCharArray();
-                while ((Line = sr.ReadLine()) != null)
+                while ((Line = (Pending != null ? Pending : sr.ReadLine())) != null)
                 {
+                    Pending = null;
                     Line=Line.Trim();
                     if (Line == "") continue;
                     // SkipLine carries over from the first pass, but that pass already removed the
@@ -1420,10 +1422,11 @@ namespace CalveRix
                            if (intLine.IndexOf("<CAPTION>") > -1)
                                AL.Add(intLine);
                         } while (intLine.IndexOf("<CAPTION>") >-1);
+                        Pending = intLine;
 
 
-                        // The first non-caption line after the captions is the verse they go with,
-                        // and it is used up here, so no remark or cross-reference can start on it.
+                        // The first non-caption line after the captions is the verse they go with;
+                        // it is read again as the next line, so it becomes LastLine too.
                         split = intLine.Split(delimiter);
                         if (split.Length > 3)
                         {
@@ -1447,6 +1450,7 @@ namespace CalveRix
                             if (intLine.IndexOf("<REMARK>") > -1)
                                 AL.Add(intLine);
                         } while (intLine.IndexOf("<REMARK>") > -1);
+                        Pending = intLine;
 
 
                         split = LastLine.Split(delimiter);
@@ -1471,6 +1475,7 @@ namespace CalveRix
                             if (intLine.IndexOf("<XREF>") > -1)
                                 AL.Add(intLine);
                         } while (intLine.IndexOf("<XREF>") > -1);
+                        Pending = intLine;
 
 
                         split = LastLine.Split(delimiter);
@@ -1495,10 +1500,9 @@ namespace CalveRix
                             if (intLine.IndexOf("<PROLOG>") > -1)
                                 AL.Add(intLine);
                         } while (intLine.IndexOf("<PROLOG>") > -1);
+                        Pending = intLine;
 
-                        // Prolog lines skip one more line than captions, so they attach to the
-                        // second line after the prolog block.
-                        intLine = sr.ReadLine();
+                        // Like captions, prologs go with the first verse line after them.
                         split = intLine.Split(delimiter);
                         if (split.Length > 3)
                         {
