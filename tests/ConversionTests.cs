@@ -129,5 +129,127 @@ namespace winZefConv.Tests
 			Assert.Equal("VPL Test", bible.GetDublinCore(dublinCore.title));
 			AssertInformationInsideXmlBible(bible);
 		}
+
+		[Fact]
+		public void Aufbruch_ins_Leben_card_with_heading_verse_range_and_study_note()
+		{
+			string card = Path.Combine(TempDir(), "bibel");
+			Write(card, Path.Combine("at", "B001K001.htm"), "<html><body>\n"
+				+ "<h1 class=\"HL_1\">Die Erschaffung der Welt</h1>\n"
+				+ "<a name=\"V1\"><span class=\"VNR\">1</span>Am Anfang schuf Gott Himmel und Erde.</a>\n"
+				+ "<a name=\"V2-3\"><span class=\"VNR\">2-3</span>Die Erde war w&uuml;st<a class=\"swv\" href=\"javascript:openSVW(12)\">*</a></a>\n"
+				+ "</body></html>\n");
+			Write(card, Path.Combine("nt", "B051K001.htm"),
+				"<a name=\"V1\"><span class=\"VNR\">1</span>Dies ist das Buch</a>\n");
+			Write(card, Path.Combine("swv", "12.htm"), "<h2 class=\"U_SWV\">w&uuml;st</h2>\n<p>Hebr&auml;isch <i>tohu</i>.</p>\n");
+			ZefBibleBuilder bible = Bible();
+			bible.AufbruchInsLebenToZef(card);
+
+			Assert.False(bible.hasError);
+			Assert.Equal("Am Anfang schuf Gott Himmel und Erde.", Verse(bible, 1, 1, 1).InnerText);
+			Assert.Equal("Die Erschaffung der Welt", Verse(bible, 1, 1, 1).PreviousSibling.InnerText);
+			Assert.Equal("(2-3) Die Erde war wüst <DIV> <NOTE type=\"x-studynote\">Hebräisch tohu.</NOTE> </DIV> ", Verse(bible, 1, 1, 2).InnerText);
+			Assert.Equal("3", Verse(bible, 1, 1, 2).Attributes.GetNamedItem("enumber", "").Value);
+			Assert.Equal("Dies ist das Buch", Verse(bible, 40, 1, 1).InnerText);
+			Assert.Equal("Gute Nachricht Bibel SC", bible.GetAttributeOnXMLBIBLE(attXmlBible.biblename));
+			AssertInformationInsideXmlBible(bible);
+		}
+
+		static string EueNames
+		{
+			get { return Path.Combine(Path.Combine(Dir, "template"), "sc_eue.xml"); }
+		}
+
+		[Fact]
+		public void Eu_card_chapters_with_the_sc_eue_template()
+		{
+			string card = TempDir();
+			Write(card, Path.Combine("at", "amos001.htm"), "<html>\n<h3><a name=\"a0\">Das Buch Amos</a></h3>\n"
+				+ "<p><b>&Uuml;berschrift</b></p>\n"
+				+ "<div><a name=\"v1\"><b>1</b> Die Worte des Amos 1: Amos war Hirte.</a></div>\n"
+				+ "<div><a name=\"v2\"><b>2a</b> Er sprach</a></div>\n</html>\n");
+			Write(card, Path.Combine("at", "gen002.htm"), "<div><a name=\"v1\"><b>1</b> So wurden vollendet</a></div>\n");
+			Write(card, Path.Combine("nt", "mt001.htm"), "<div><a name=\"v1\"><b>1</b> Stammbaum Jesu</a></div>\n");
+			ZefBibleBuilder bible = Bible();
+			bible.SC_EUEToZef(card, EueNames);
+
+			Assert.False(bible.hasError);
+			Assert.Equal("Die Worte des Amos <DIV> <NOTE type=\"x-studynote\">1: Amos war Hirte.</NOTE> </DIV>", Verse(bible, 30, 1, 1).InnerText);
+			Assert.Equal("Überschrift", Verse(bible, 30, 1, 1).PreviousSibling.InnerText);
+			Assert.Equal("Das Buch Amos", Verse(bible, 30, 1, 1).PreviousSibling.PreviousSibling.InnerText);
+			Assert.Equal("a", Verse(bible, 30, 1, 2).Attributes.GetNamedItem("aix", "").Value);
+			Assert.Equal("So wurden vollendet", Verse(bible, 1, 2, 1).InnerText);
+			Assert.Equal("Stammbaum Jesu", Verse(bible, 40, 1, 1).InnerText);
+			Assert.Equal("Einheitsübersetzung SC", bible.GetDublinCore(dublinCore.title));
+			AssertInformationInsideXmlBible(bible);
+		}
+
+		[Fact]
+		public void Eu_web_edition_in_one_folder()
+		{
+			string web = TempDir();
+			Write(web, "gen001.htm", "<html><body><h3><a name=\"a0\">Das Buch Genesis</a></h3><h4>Die Erschaffung der Welt</h4>"
+				+ "<div><a name=\"v1\"><b>1</b> Im Anfang schuf Gott</a></div><div><a name=\"v2\"><b>2</b> Die Erde war w&uuml;st</a></div>"
+				+ "<a href=\"gen002.htm\">weiter</a></body></html>");
+			Write(web, "mk001.htm", "<html><body><div><a name=\"v1\"><b>1</b> Anfang des Evangeliums</a></div><a href=\"mk002.htm\">weiter</a></body></html>");
+			ZefBibleBuilder bible = Bible();
+			bible.AT_EUEToZef(web, EueNames);
+
+			Assert.False(bible.hasError);
+			Assert.Equal("Im Anfang schuf Gott", Verse(bible, 1, 1, 1).InnerText);
+			Assert.Equal("Die Erde war wüst", Verse(bible, 1, 1, 2).InnerText);
+			Assert.Equal("Die Erschaffung der Welt", Verse(bible, 1, 1, 1).PreviousSibling.InnerText);
+			Assert.Equal("Das Buch Genesis", Verse(bible, 1, 1, 1).PreviousSibling.PreviousSibling.InnerText);
+			Assert.Equal("Anfang des Evangeliums", Verse(bible, 41, 1, 1).InnerText);
+			Assert.Equal("Einheitsübersetzung Web", bible.GetDublinCore(dublinCore.title));
+		}
+
+		[Theory]
+		[InlineData("osis")]
+		[InlineData("unbound")]
+		[InlineData("unbound-info")]
+		[InlineData("vpl")]
+		[InlineData("study-note")]
+		public void Broken_input_sets_hasError(string kind)
+		{
+			string dir = TempDir();
+			ZefBibleBuilder bible = new ZefBibleBuilder(Snames);
+			switch (kind)
+			{
+				case "osis":
+					bible.OsisBible2Zef(Write(dir, "broken.xml", "<osis><verse osisID=\"Gen.1.1\">Im Anfang</osis>"));
+					break;
+				case "unbound":
+					bible.UnBound2Zef(Write(dir, "broken.txt", "01O\t1\n"));
+					break;
+				case "unbound-info":
+					Write(dir, "bible.info", "title\n");
+					bible.UnBound2Zef(Write(dir, "bible.txt", "01O\t1\t1\tIm Anfang\n"));
+					break;
+				case "vpl":
+					bible.CommonVpl2Zef(Write(dir, "broken.txt", "1Mo 1:1 Im Anfang\n1Mo1:2\n"), Get<DataSet>(Window, "dsBnames"));
+					break;
+				case "study-note":
+					Write(dir, Path.Combine("at", "B001K001.htm"), "<a name=\"V1\"><span>1</span>Am Anfang<a class=\"swv\" href=\"x:openSVW(9)\">*</a></a>\n");
+					bible.AufbruchInsLebenToZef(dir);
+					break;
+			}
+			Assert.True(bible.hasError);
+		}
+
+		[Fact]
+		public void Books_missing_from_the_template_get_the_number_minus_one()
+		{
+			string dir = TempDir();
+			ZefBibleBuilder vpl = new ZefBibleBuilder(Snames);
+			vpl.CommonVpl2Zef(Write(dir, "vpl.txt", "Henoch 1:1 Und es geschah\n"), Get<DataSet>(Window, "dsBnames"));
+			Assert.Equal("Und es geschah", Verse(vpl, -1, 1, 1).InnerText.Trim());
+
+			ZefBibleBuilder eue = new ZefBibleBuilder(Snames);
+			Write(dir, Path.Combine("at", "xyz001.htm"), "<div><a name=\"v1\"><b>1</b> Unbekannt</a></div>\n");
+			Directory.CreateDirectory(Path.Combine(dir, "nt"));
+			eue.SC_EUEToZef(dir, EueNames);
+			Assert.Equal("Unbekannt", Verse(eue, -1, 1, 1).InnerText);
+		}
 	}
 }
