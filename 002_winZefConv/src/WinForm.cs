@@ -1247,7 +1247,7 @@ namespace winZefConv
 				foreach (string drive in drives)
 				{
 					if(!drive.StartsWith("A")) // überspringen des unnötigen Lese-Versuches auf dem A:
-						if (File.Exists(drive + @"\at\AMOS001.HTM"))
+						if (File.Exists(drive + @"at\AMOS001.HTM"))
 						{
 							source = drive;
 							break;
