@@ -60,7 +60,7 @@ namespace winZefConv.Tests
 		public void Unbound_lines_with_four_and_eight_fields_and_an_info_file()
 		{
 			string dir = TempDir();
-			string file = Write(dir, "bible.txt", "01O\t1\t1\tIm Anfang schuf Gott\n\n01O\t1\t2\tDie Erde war w\u00fcst\n"
+			string file = Write(dir, "bible.txt", "01O\t1\t1\tIm Anfang schuf Gott\n\n01O\t1\t2\tDie Erde war wüst\n"
 				+ "40N\t5\t3\t\t10\t\t\tSelig sind\n");
 			Write(dir, "bible.info", "title Unbound Test\nlanguage GER\n");
 			ZefBibleBuilder bible = Bible();
@@ -72,7 +72,7 @@ namespace winZefConv.Tests
 			Assert.True(finished);
 			Assert.False(bible.hasError);
 			Assert.Equal("Im Anfang schuf Gott", Verse(bible, 1, 1, 1).InnerText);
-			Assert.Equal("Die Erde war w\u00fcst", Verse(bible, 1, 1, 2).InnerText);
+			Assert.Equal("Die Erde war wüst", Verse(bible, 1, 1, 2).InnerText);
 			Assert.Equal("Selig sind", Verse(bible, 40, 5, 3).InnerText);
 			Assert.Equal("Matthäus", bible.GetAttributeOnBIBLEBOOK("40", attBibleBook.bname));
 			Assert.Equal("Unbound Test", bible.GetAttributeOnXMLBIBLE(attXmlBible.biblename));

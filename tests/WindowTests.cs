@@ -48,7 +48,7 @@ namespace winZefConv.Tests
 				for (int i = 0; i < 120 && window == ""; i++)
 				{
 					Thread.Sleep(500);
-					window = Xdotool("search --name \"^Zefania XML Textkonverter .17.07.2005.$\"");
+					window = Xdotool("search --onlyvisible --name \"^Zefania XML Textkonverter .17.07.2005.$\"");
 				}
 				Assert.NotEqual("", window);
 				Assert.False(program.HasExited);
