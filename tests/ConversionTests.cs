@@ -131,6 +131,21 @@ namespace winZefConv.Tests
 		}
 
 		[Fact]
+		public void Verses_per_line_tag_blocks_that_end_a_file_go_with_its_last_verse()
+		{
+			string dir = TempDir();
+			string first = Write(dir, "1mo.txt", "1Mo 1:1 Im Anfang\n<REMARK>Anfang</REMARK>\n<CAPTION>ohne Vers</CAPTION>\n");
+			string second = Write(dir, "ps.txt", "*Ps\n23:1 Der HERR ist mein Hirte.\n23:2 Er weidet mich.\n<XREF>Joh 10:11</XREF>\n");
+			ZefBibleBuilder bible = Bible();
+			WinForm.ThreadWithVpl worker = new WinForm.ThreadWithVpl(Files(first, second), ref bible, Get<DataSet>(Window, "dsBnames"), ":");
+			worker.ConnvertVpl();
+
+			Assert.Equal("Anfang", Verse(bible, 1, 1, 1).NextSibling.InnerText);
+			Assert.Null(bible.FXmlBible.SelectSingleNode("//CAPTION"));
+			Assert.Equal("<XREF vref=\"2\">Joh 10:11</XREF>", Verse(bible, 19, 23, 2).NextSibling.OuterXml);
+		}
+
+		[Fact]
 		public void Aufbruch_ins_Leben_card_with_heading_verse_range_and_study_note()
 		{
 			string card = Path.Combine(TempDir(), "bibel");

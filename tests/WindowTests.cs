@@ -48,7 +48,8 @@ namespace winZefConv.Tests
 				for (int i = 0; i < 120 && window == ""; i++)
 				{
 					Thread.Sleep(500);
-					window = Xdotool("search --onlyvisible --name \"^Zefania XML Textkonverter .17.07.2005.$\"");
+					// Under Mono the status bar is a window of its own; WinForm_Load gives it this text.
+					window = Xdotool("search --onlyvisible --name \"^CalveRix Version: \"");
 				}
 				Assert.NotEqual("", window);
 				Assert.False(program.HasExited);
@@ -149,6 +150,17 @@ namespace winZefConv.Tests
 
 			Assert.Equal(1, files.Items.Count);
 			Assert.Equal("b.txt", files.Items[0]);
+		}
+
+		[Fact]
+		public void A_worker_that_finishes_after_an_unknown_book_dropped_the_builder_leaves_Save_disabled()
+		{
+			Button save = Get<Button>(Window, "buttonSave");
+			save.Enabled = false;
+			Set(Window, "NewBible", null);
+			Call(Window, "OnConvertFinished", null, EventArgs.Empty);
+
+			Assert.False(save.Enabled);
 		}
 	}
 }

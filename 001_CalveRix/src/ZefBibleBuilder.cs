@@ -1416,9 +1416,8 @@ namespace CalveRix
                         do// get possible more tags
                         {
                            // Reads on while tag lines of the same kind follow, so they all get the
-                           // same verse; the buffer ending here gives null, and the throw ends the
-                           // method through its catch.
-                           intLine= sr.ReadLine();
+                           // same verse; the end of the buffer ends the block like an empty line.
+                           intLine= sr.ReadLine() ?? "";
                            if (intLine.IndexOf("<CAPTION>") > -1)
                                AL.Add(intLine);
                         } while (intLine.IndexOf("<CAPTION>") >-1);
@@ -1446,7 +1445,7 @@ namespace CalveRix
 
                         do// get possible more tags
                         {
-                            intLine = sr.ReadLine();
+                            intLine = sr.ReadLine() ?? "";
                             if (intLine.IndexOf("<REMARK>") > -1)
                                 AL.Add(intLine);
                         } while (intLine.IndexOf("<REMARK>") > -1);
@@ -1471,7 +1470,7 @@ namespace CalveRix
 
                         do// get possible more tags
                         {
-                            intLine = sr.ReadLine();
+                            intLine = sr.ReadLine() ?? "";
                             if (intLine.IndexOf("<XREF>") > -1)
                                 AL.Add(intLine);
                         } while (intLine.IndexOf("<XREF>") > -1);
@@ -1496,7 +1495,7 @@ namespace CalveRix
 
                         do// get possible more tags
                         {
-                            intLine = sr.ReadLine();
+                            intLine = sr.ReadLine() ?? "";
                             if (intLine.IndexOf("<PROLOG>") > -1)
                                 AL.Add(intLine);
                         } while (intLine.IndexOf("<PROLOG>") > -1);

@@ -461,10 +461,10 @@ namespace winZefConv
 				}
 				else
 				{
-					// Builds a message such as "bshort 3,16 verse text" so the user can see which
+					// Builds a message such as "bnumber 3,16 verse text" so the user can see which
 					// verse has no entry in the template.
 					string[] message = new string[8];
-					message[0] = verses.ParentNode.ParentNode.Attributes.GetNamedItem("bshort").Value;
+					message[0] = verses.ParentNode.ParentNode.Attributes.GetNamedItem("bnumber").Value;
 					message[1] = " ";
 					message[2] = verses.ParentNode.Attributes.GetNamedItem("cnumber").Value;
 					message[3] = ",";
@@ -498,6 +498,10 @@ namespace winZefConv
 				NewBible.SetAttributeOnBIBLEBOOK(Attribut3.Value, attBibleBook.bname, book_name);
 				NewBible.SetAttributeOnBIBLEBOOK(Attribut3.Value, attBibleBook.bsname, book_name_long);
 			}
+			catch(ThreadAbortException)
+			{
+				// The VPL thread ends itself above; that is no error for the title.
+			}
 			catch(Exception ex)
 			{
 				this.Text = ex.Message;
@@ -510,6 +514,8 @@ namespace winZefConv
 		/// </summary>
 		private void OnConvertFinished(object sender, System.EventArgs e)
 		{
+			// OnVersesAdded dropped the builder for a book without a template entry.
+			if(NewBible == null) return;
 			buttonStart.Enabled = true;
 			buttonSave.Enabled = true;
 			if(NewBible.hasError) 
@@ -540,6 +546,11 @@ namespace winZefConv
 				NewBible.OnVersesAdded += new ZefBibleBuilder.OnVersesAddedEventHandler(this.OnVersesAdded);
                 NewBible.OnMessage +=new ZefBibleBuilder.OnMessageEventHandler(this.NewBible_OnMessage);
 				
+				// The buttons are disabled before the worker starts, so that a short conversion,
+				// whose OnConvertFinished enables them again, leaves them enabled.
+				buttonStart.Enabled = false;
+				buttonSave.Enabled =false;
+
 				// The case numbers must match the order of the entries added to listBoxFileTyp in
 				// WinForm_Load. Reordering that list changes which converter runs.
 				switch (listBoxFileTyp.SelectedIndex)
@@ -604,11 +615,6 @@ namespace winZefConv
 						ConvertEUE.Start();
 						break;
 				}//End switch
-
-				// The buttons are disabled only after the thread has started. OnConvertFinished
-				// enables them again.
-				buttonStart.Enabled = false;
-				buttonSave.Enabled =false;
 				}//End try
 					catch(Exception)
 						{
