@@ -1391,7 +1391,7 @@ namespace CalveRix
                 string[] split;
                 string Bn,Chapter,VersesNumber,intLine,Pending = null;
                 char[] delimiter = ":".ToCharArray();
-                while ((Line = (Pending != null ? Pending : sr.ReadLine())) != null)
+                while ((Line = Pending ?? sr.ReadLine()) != null)
                 {
                     Pending = null;
                     Line=Line.Trim();
