@@ -39,6 +39,12 @@ namespace winZefConv.Tests
 			Assert.True(bible.HaveBook("Joh", "german"));
 			Assert.True(bible.HaveChapter("Joh 3", "german"));
 			Assert.Equal(3, bible.CountVerses());
+
+			// A short name with a space keeps it: the chapter is the part after the last space.
+			ZefBibleBuilder spaced = new ZefBibleBuilder(Write(TempDir(), "snames.xml",
+				"<BOOKNAMES><ID descr=\"spaced\"><BOOK bnumber=\"1\" bshort=\"1 Mo\" cn=\"50\">1. Mose</BOOK></ID></BOOKNAMES>"));
+			spaced.AddAVersesToBible("1", "3", "1", "Die Schlange");
+			Assert.True(spaced.HaveChapter("1 Mo 3", "spaced"));
 		}
 
 		[Fact]

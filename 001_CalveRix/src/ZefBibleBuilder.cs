@@ -205,11 +205,12 @@ namespace CalveRix
         }
         public bool HaveChapter(string reference, string ID)
         {
-            // The reference must be "Book chapter"; with no space Substring throws, and this
-            // happens before the try.
-            string bName = reference.Substring(0, reference.IndexOf(" "));
+            // The reference must be "Book chapter", split at the last space so that a book name
+            // such as "1 Mo" keeps its number; with no space Substring throws, and this happens
+            // before the try.
+            string bName = reference.Substring(0, reference.LastIndexOf(" "));
             string bNumber = FBookNames.GetBookNumberAsString(bName, ID).Trim();
-            string chapterNumber = reference.Substring(reference.IndexOf(" ")).Trim();
+            string chapterNumber = reference.Substring(reference.LastIndexOf(" ")).Trim();
             try
             {
                 XmlNode ba = FXmlBible.DocumentElement.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" +bNumber+ "']");
@@ -480,9 +481,8 @@ namespace CalveRix
                 }
                 Verse.InnerText = VersesText;
                 EventArgs e = new EventArgs();
-                // Subscribers are called without a null check; with none attached the
-                // NullReferenceException is caught and isChanged stays false for this verse.
-                OnVersesAdded(this, e, Verse);
+                if (OnVersesAdded != null)
+                    OnVersesAdded(this, e, Verse);
                 isChanged = true;
             }
             catch (Exception) { }
@@ -528,9 +528,9 @@ namespace CalveRix
                 }
                 finally
                 {
-                    // This runs after the try closes the reader, and if the first query failed
-                    // DataReader is still null and throws, so the defaults below are then not set.
-                    DataReader.Close();
+                    // This runs after the try closes the reader; if the first query failed
+                    // DataReader is still null.
+                    if (DataReader != null) DataReader.Close();
                     MyConnection.Close();
                     SetAttributeOnXMLBIBLE(attXmlBible.biblename, GetDublinCore(dublinCore.title));
                     SetAttributeOnXMLBIBLE(attXmlBible.revision, "0");
@@ -657,6 +657,7 @@ namespace CalveRix
                       if (Enum.IsDefined(typeof(dublinCore), par))
                          AddInfoTags(Line);
                     }
+                    sr.Close();
                 }
                 StreamReader sr2 = new StreamReader(Path2UnboundTextFile);
                 try
@@ -726,6 +727,7 @@ namespace CalveRix
                         if (Enum.IsDefined(typeof(dublinCore), par))
                             AddInfoTags(Line);
                     }
+                    sr.Close();
                 }
 
                 Bible.Load(Path2OsisXmlFile);
@@ -945,7 +947,8 @@ namespace CalveRix
             }
             catch (Exception)
             {
-                srl.Close();
+                // srl is still null when the first file of this builder cannot be opened.
+                if (srl != null) srl.Close();
                 hasError = true;
             }
         }
@@ -957,7 +960,7 @@ namespace CalveRix
         private void AddInfoTags(string Iline)
         {
             string par = Iline.Substring(0, Iline.IndexOf(" "));
-            string specTag = Iline.Replace(par, "");
+            string specTag = Iline.Substring(par.Length);
             if (par.ToLower() == "title")
                 SetAttributeOnXMLBIBLE(attXmlBible.biblename, specTag.Trim());
 
@@ -1525,6 +1528,7 @@ namespace CalveRix
             catch (Exception ex)
             {
                 string err=ex.Message;
+                hasError = true;
             }
         }
 
@@ -2203,11 +2207,10 @@ namespace CalveRix
 
             try
             {
-                // When C:\atx exists, that directory is imported as the web edition and Dir is
-                // ignored.
-                if (Directory.Exists("C:\\atx"))
+                // When Dir holds an atx directory, that directory is imported as the web edition.
+                if (Directory.Exists(Path.Combine(Dir, "atx")))
                 {
-                    AT_EUEToZef( "C:\\atx", PathToNames);
+                    AT_EUEToZef( Path.Combine(Dir, "atx"), PathToNames);
                     return;
                 }
 

@@ -60,11 +60,13 @@ namespace CalveRix
                     if (nbshort != null)
                     {
                         // This is a prefix match that keeps looping, so when several short names
-                        // start with the argument, the last matching BOOK in document order wins.
+                        // start with the argument, the last matching BOOK in document order wins,
+                        // unless one is the argument itself: that one ends the search.
                         if (nbshort.Value.StartsWith(ShortBookName))
                         {
                             XmlNode nbnr = n.Attributes.GetNamedItem("bnumber");
                             if (nbnr != null) bnr = nbnr.Value;
+                            if (nbshort.Value == ShortBookName) break;
                         }
                     }
                 }
@@ -174,13 +176,13 @@ namespace CalveRix
                     XmlNode nbn = x.Attributes.GetNamedItem("bnumber");
                     XmlNode nsn = x.Attributes.GetNamedItem("bshort");
                     // Book numbers are split by range: 1-39 are ot, 40-66 are nt, and 67 and up
-                    // are apo. A missing or non-numeric bnumber throws and stops the list at that
-                    // book.
-                    if (portion.ToString() == "allotnt" & Convert.ToUInt16(nbn.Value) < 67) ShortNamesListe.Add(nsn.Value);
+                    // are apo. For the other portions than "all", a missing or non-numeric bnumber
+                    // throws and stops the list at that book.
+                    if (portion.ToString() == "allotnt" && Convert.ToUInt16(nbn.Value) < 67) ShortNamesListe.Add(nsn.Value);
                     if (portion.ToString() == "all") ShortNamesListe.Add(nsn.Value);
-                    if (portion.ToString() == "ot" & Convert.ToUInt16(nbn.Value) < 40) ShortNamesListe.Add(nsn.Value);
-                    if (portion.ToString() == "nt" & Convert.ToUInt16(nbn.Value) > 39 & Convert.ToUInt16(nbn.Value) < 67) ShortNamesListe.Add(nsn.Value);
-                    if (portion.ToString() == "apo" & Convert.ToUInt16(nbn.Value) > 66) ShortNamesListe.Add(nsn.Value);
+                    if (portion.ToString() == "ot" && Convert.ToUInt16(nbn.Value) < 40) ShortNamesListe.Add(nsn.Value);
+                    if (portion.ToString() == "nt" && Convert.ToUInt16(nbn.Value) > 39 & Convert.ToUInt16(nbn.Value) < 67) ShortNamesListe.Add(nsn.Value);
+                    if (portion.ToString() == "apo" && Convert.ToUInt16(nbn.Value) > 66) ShortNamesListe.Add(nsn.Value);
                 }
             }
             catch (Exception)
@@ -200,11 +202,11 @@ namespace CalveRix
                     XmlNode nsn = x.Attributes.GetNamedItem("bshort");
                     // The same ranges apply as for short names. Only bnumber is tested here, and
                     // the bshort node read above it is not used.
-                    if (portion.ToString() == "allotnt" & Convert.ToUInt16(nbn.Value) < 67) LongNamesListe.Add(x.InnerText);
+                    if (portion.ToString() == "allotnt" && Convert.ToUInt16(nbn.Value) < 67) LongNamesListe.Add(x.InnerText);
                     if (portion.ToString() == "all") LongNamesListe.Add(x.InnerText);
-                    if (portion.ToString() == "ot" & Convert.ToUInt16(nbn.Value) < 40) LongNamesListe.Add(x.InnerText);
-                    if (portion.ToString() == "nt" & Convert.ToUInt16(nbn.Value) > 39 & Convert.ToUInt16(nbn.Value) < 67) LongNamesListe.Add(x.InnerText);
-                    if (portion.ToString() == "apo" & Convert.ToUInt16(nbn.Value) > 66) LongNamesListe.Add(x.InnerText);
+                    if (portion.ToString() == "ot" && Convert.ToUInt16(nbn.Value) < 40) LongNamesListe.Add(x.InnerText);
+                    if (portion.ToString() == "nt" && Convert.ToUInt16(nbn.Value) > 39 & Convert.ToUInt16(nbn.Value) < 67) LongNamesListe.Add(x.InnerText);
+                    if (portion.ToString() == "apo" && Convert.ToUInt16(nbn.Value) > 66) LongNamesListe.Add(x.InnerText);
                 }
             }
             catch (Exception)
