@@ -200,15 +200,17 @@ namespace winZefConv.Tests
 		}
 
 		[Fact]
-		public void Eu_web_edition_in_one_folder()
+		public void Eu_web_edition_in_the_atx_folder_of_a_drive()
 		{
-			string web = TempDir();
+			string drive = TempDir();
+			string web = Path.Combine(drive, "atx");
 			Write(web, "gen001.htm", "<html><body><h3><a name=\"a0\">Das Buch Genesis</a></h3><h4>Die Erschaffung der Welt</h4>"
 				+ "<div><a name=\"v1\"><b>1</b> Im Anfang schuf Gott</a></div><div><a name=\"v2\"><b>2</b> Die Erde war w&uuml;st</a></div>"
 				+ "<a href=\"gen002.htm\">weiter</a></body></html>");
 			Write(web, "mk001.htm", "<html><body><div><a name=\"v1\"><b>1</b> Anfang des Evangeliums</a></div><a href=\"mk002.htm\">weiter</a></body></html>");
 			ZefBibleBuilder bible = Bible();
-			bible.AT_EUEToZef(web, EueNames);
+			// ThreadWithEUE hands the card's drive to SC_EUEToZef.
+			bible.SC_EUEToZef(drive, EueNames);
 
 			Assert.False(bible.hasError);
 			Assert.Equal("Im Anfang schuf Gott", Verse(bible, 1, 1, 1).InnerText);
@@ -219,11 +221,25 @@ namespace winZefConv.Tests
 			Assert.Equal("Einheitsübersetzung Web", bible.GetDublinCore(dublinCore.title));
 		}
 
+		[Fact]
+		public void Smart_HFA_card_is_converted_once_for_its_two_status_lines()
+		{
+			ZefBibleBuilder bible = Bible();
+			int finished = 0;
+			WinForm.ThreadWithHFA worker = new WinForm.ThreadWithHFA(Files("Bibel Card 2.0-HFA gefunden!", "Zum Konvertieren 'Start' drücken."),
+				ref bible, Get<DataSet>(Window, "dsBnames"), ":");
+			worker.FinishedEvent += delegate { finished++; };
+			worker.ConnvertHFA();
+
+			Assert.Equal(1, finished);
+		}
+
 		[Theory]
 		[InlineData("osis")]
 		[InlineData("unbound")]
 		[InlineData("unbound-info")]
 		[InlineData("vpl")]
+		[InlineData("vpl-missing")]
 		[InlineData("study-note")]
 		public void Broken_input_sets_hasError(string kind)
 		{
@@ -243,6 +259,9 @@ namespace winZefConv.Tests
 					break;
 				case "vpl":
 					bible.CommonVpl2Zef(Write(dir, "broken.txt", "1Mo 1:1 Im Anfang\n1Mo1:2\n"), Get<DataSet>(Window, "dsBnames"));
+					break;
+				case "vpl-missing":
+					bible.CommonVpl2Zef(Path.Combine(dir, "missing.txt"), Get<DataSet>(Window, "dsBnames"));
 					break;
 				case "study-note":
 					Write(dir, Path.Combine("at", "B001K001.htm"), "<a name=\"V1\"><span>1</span>Am Anfang<a class=\"swv\" href=\"x:openSVW(9)\">*</a></a>\n");

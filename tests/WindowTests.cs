@@ -78,6 +78,11 @@ namespace winZefConv.Tests
 			ZefBibleBuilder saved = new ZefBibleBuilder(target, Snames);
 			Assert.Equal("7225", Verse(saved, 1, 1, 1).SelectSingleNode("gr/@str").Value);
 			Assert.Equal("Im Anfang schuf Gott", Verse(saved, 1, 1, 1).InnerText);
+
+			// A file that cannot be written is reported to buttonSave_Click, and the temporary file stays.
+			File.WriteAllText(temporary, "<XMLBIBLE />");
+			Assert.Equal(false, Call(Window, "SpitzeKlammern", temporary, Path.Combine(Path.Combine(TempDir(), "fehlt"), "bible.xml")));
+			Assert.True(File.Exists(temporary));
 		}
 
 		[Fact]
@@ -153,13 +158,15 @@ namespace winZefConv.Tests
 		}
 
 		[Fact]
-		public void A_worker_that_finishes_after_an_unknown_book_dropped_the_builder_leaves_Save_disabled()
+		public void A_dropped_builder_leaves_Save_disabled_when_the_worker_finishes_and_when_the_type_changes()
 		{
 			Button save = Get<Button>(Window, "buttonSave");
 			save.Enabled = false;
 			Set(Window, "NewBible", null);
 			Call(Window, "OnConvertFinished", null, EventArgs.Empty);
+			Assert.False(save.Enabled);
 
+			Call(Window, "listBoxFileTyp_SelectedIndexChanged", null, EventArgs.Empty);
 			Assert.False(save.Enabled);
 		}
 	}

@@ -424,6 +424,7 @@ namespace winZefConv
 			catch(Exception ex)
 			{
 				string tmp = ex.Message;
+				MessageBox.Show(tmp, "Zefania XML Textkonverter");
 			}
 		}
 
@@ -434,6 +435,12 @@ namespace winZefConv
 			//Für jeden Vers wird der bookname 
 			//für das Buch des Verses gesetzt.
 			string book_name = "not found", book_name_long = "not found";
+			// The builder raises this on the worker thread; the window is changed on its own thread.
+			if(InvokeRequired)
+			{
+				Invoke(new ZefBibleBuilder.OnVersesAddedEventHandler(OnVersesAdded), new object[] {sender, e, verses});
+				return;
+			}
 			//Ab hier einige XmlNode -- Lookups
 			try
 			{
@@ -474,12 +481,12 @@ namespace winZefConv
 					message[7] = "\n\nkann kein Buchname zugeordnet werden!";
 					MessageBox.Show(string.Concat(message));
 					// Start is re-enabled and the builder is dropped, so the next Start creates a
-					// fresh one. The VPL thread is aborted; its catch block swallows the abort, so
-					// OnConvertFinished is not raised.
+					// fresh one. The running conversion thread is aborted, so OnConvertFinished is
+					// not raised.
 					buttonStart.Enabled = true;
 					NewBible = null;
-					if (ConvertVPL != null) 
-						ConvertVPL.Abort();
+					AbortConvertierungThreads();
+					return;
 				}
 				
 				// The window title shows progress as "bookname chapter,verse text".
@@ -500,7 +507,8 @@ namespace winZefConv
 			}
 			catch(ThreadAbortException)
 			{
-				// The VPL thread ends itself above; that is no error for the title.
+				// A conversion thread that runs this handler itself ends above; that is no error
+				// for the title.
 			}
 			catch(Exception ex)
 			{
@@ -514,6 +522,11 @@ namespace winZefConv
 		/// </summary>
 		private void OnConvertFinished(object sender, System.EventArgs e)
 		{
+			if(InvokeRequired)
+			{
+				Invoke(new EventHandler(OnConvertFinished), new object[] {sender, e});
+				return;
+			}
 			// OnVersesAdded dropped the builder for a book without a template entry.
 			if(NewBible == null) return;
 			buttonStart.Enabled = true;
@@ -543,6 +556,9 @@ namespace winZefConv
 				// Die Instanz NewBible muss nach einem Neustart der Bibelkonvertierung neu initialisiert werden
 				if (NewBible == null) 
 					NewBible = new ZefBibleBuilder( AppDir + "\\" + "snames.xml");
+				// A kept builder already has the handlers, so they are taken off before they are added.
+				NewBible.OnVersesAdded -= new ZefBibleBuilder.OnVersesAddedEventHandler(this.OnVersesAdded);
+				NewBible.OnMessage -= new ZefBibleBuilder.OnMessageEventHandler(this.NewBible_OnMessage);
 				NewBible.OnVersesAdded += new ZefBibleBuilder.OnVersesAddedEventHandler(this.OnVersesAdded);
                 NewBible.OnMessage +=new ZefBibleBuilder.OnMessageEventHandler(this.NewBible_OnMessage);
 				
@@ -702,7 +718,7 @@ namespace winZefConv
 			if(openFileDialog1.ShowDialog()==DialogResult.OK)
 			{
 				listBoxSourceFiles.Items.AddRange(openFileDialog1.FileNames);
-				SourceDir = openFileDialog1.InitialDirectory;
+				SourceDir = Path.GetDirectoryName(openFileDialog1.FileName);
 			}
 		}
 		
@@ -738,12 +754,24 @@ namespace winZefConv
 				ModulDir= saveFileDialog1.FileName;
 				// The builder writes to a sibling file first, e.g. bible.xml becomes bible.~tmp.
 				// SpitzeKlammern then writes the final file and deletes the temporary one.
-				NewBible.SaveBible(Path.ChangeExtension(ModulDir,"~tmp"));
-				SpitzeKlammern(Path.ChangeExtension(ModulDir,"~tmp"),ModulDir);
+				bool saved;
+				try
+				{
+					NewBible.SaveBible(Path.ChangeExtension(ModulDir,"~tmp"));
+					saved = SpitzeKlammern(Path.ChangeExtension(ModulDir,"~tmp"),ModulDir);
+				}
+				catch (Exception) { saved = false; }
 				
 				// ModulDir goes back to the folder so it can be used as the next dialog's start
 				// directory.
 				ModulDir = Path.GetDirectoryName(ModulDir);
+				if(!saved)
+				{
+					// The builder and the source list stay, so the result can be saved again.
+					NewBible.isChanged = true;
+					MessageBox.Show("Die Bibel konnte nicht gespeichert werden!","Zefania XML Textkonverter");
+					return;
+				}
 				// Um in einer Sitzung mehrere verschiedene Quell-Dateien
 				// abarbeiten zu können, kann man anschließend die NewBible=null; setzen
 				NewBible = null;
@@ -753,15 +781,17 @@ namespace winZefConv
 		
 		/// <summary>
 		/// Copies the file line by line and turns &amp;lt; and &amp;gt; back into angle brackets.
-		/// Any exception is swallowed; since the delete comes last, a failure leaves the temporary
+		/// Any exception gives false; since the delete comes last, a failure leaves the temporary
 		/// file in place.
 		/// </summary>
-		private void SpitzeKlammern(string path, string moduldir)
+		private bool SpitzeKlammern(string path, string moduldir)
 		{
+			StreamReader srte = null;
+			StreamWriter swri = null;
 			try
 			{
-				StreamReader  srte = File.OpenText( path);
-				StreamWriter swri = File.CreateText(moduldir);
+				srte = File.OpenText( path);
+				swri = File.CreateText(moduldir);
 				string tempstr;
 				while ((tempstr=srte.ReadLine())!=null)
 				{
@@ -772,9 +802,17 @@ namespace winZefConv
 				srte.Close();
 				swri.Close();
 				File.Delete(path);
+				return true;
 			}
 			catch (Exception)
-			{}
+			{
+				return false;
+			}
+			finally
+			{
+				if (srte != null) srte.Close();
+				if (swri != null) swri.Close();
+			}
 		}
 
 		private void WinForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -803,8 +841,8 @@ namespace winZefConv
 						if (vorlageChanged)
 							if (MessageBox.Show("Möchten Sie die Änderung in der Vorlage für Buchkennungen speichern?","Zefania XML Textkonverter",MessageBoxButtons.YesNo)==DialogResult.Yes)
 							{
-								saveFileDialog2.ShowDialog();
-								dsBnames.WriteXml(saveFileDialog2.FileName);
+								if (saveFileDialog2.ShowDialog()==DialogResult.OK)
+									dsBnames.WriteXml(saveFileDialog2.FileName);
 							}
 					}			
 					if (result == DialogResult.Cancel) 
@@ -934,8 +972,8 @@ namespace winZefConv
 
 		private void listBoxFileTyp_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			// All type-specific controls are hidden and all buttons enabled first. Each type block
-			// below then changes only what it needs.
+			// All type-specific controls are hidden and all buttons enabled first, Save only when
+			// there is a Bible to save. Each type block below then changes only what it needs.
 			linkLabel1.Visible = false;
 			listBoxSourceFiles.SelectionMode = SelectionMode.MultiExtended;
 			checkBoxRawRtf.Visible = false;
@@ -944,10 +982,11 @@ namespace winZefConv
 			labelSworPass.Visible = false;
 			textBoxSwordPass.Visible= false;
 			listBoxBookNames.Visible = false;
-			buttonSave.Enabled = true;
+			buttonSave.Enabled = NewBible != null;
 			buttonStart.Enabled = true;
 			buttonXmlBibel.Enabled = true;
 			buttonDateien.Enabled = true;
+			this.listBoxSourceFiles.Enabled = true;
 			if(TabVorlage != null) tabControl1.TabPages.Remove(this.TabVorlage);
 
 			//HFA = Hoffnung für alle
@@ -1120,8 +1159,6 @@ namespace winZefConv
 					listBoxSourceFiles.Items.Add("SmartCard \"Suchen.Und Finden\" Einheitsübersetzung leider nicht gefunden. :(");
 				}
 			}
-			buttonDateien.Enabled = true;
-			this.listBoxSourceFiles.Enabled = true;
 		}//xmlFileTyp.SelectedIndexChanged Ende
 
 		private	void ListESwordModuls()
@@ -1222,6 +1259,11 @@ namespace winZefConv
 
 		private void NewBible_OnMessage(object sender, EventArgs e, string message)
 		{
+			if(InvokeRequired)
+			{
+				Invoke(new ZefBibleBuilder.OnMessageEventHandler(NewBible_OnMessage), new object[] {sender, e, message});
+				return;
+			}
 			this.Text = message;
 		}
 
@@ -1253,7 +1295,8 @@ namespace winZefConv
 				foreach (string drive in drives)
 				{
 					if(!drive.StartsWith("A")) // überspringen des unnötigen Lese-Versuches auf dem A:
-						if (File.Exists(drive + @"at\AMOS001.HTM"))
+						// The web edition in atx is found as the window's card scan finds it.
+						if (File.Exists(drive + @"atx\AMOS001.HTM") || File.Exists(drive + @"at\AMOS001.HTM"))
 						{
 							source = drive;
 							break;
@@ -1308,6 +1351,7 @@ namespace winZefConv
 		{
 			private ZefBibleBuilder WorkBible;
 			private ListBox FileList;
+			private ArrayList Files;
 			public event FinishedEventHandler FinishedEvent;
 			
 
@@ -1315,12 +1359,13 @@ namespace winZefConv
 			{
 				this.WorkBible = inBible;
 				this.FileList = InBox;
+				this.Files = new ArrayList(InBox.Items);
 			}
 			
 			public void ConnvertUnbound()
 			{
-				// The items are read from the worker thread while the list stays on the form.
-				foreach (string file in FileList.Items) 
+				// The items were copied on the form's thread, so the list may change meanwhile.
+				foreach (string file in Files) 
 				{
 					WorkBible.UnBound2Zef(file);
 				}
@@ -1335,18 +1380,20 @@ namespace winZefConv
 		{
 			private ZefBibleBuilder WorkBible;
 			private ListBox FileList;
+			private ArrayList Files;
 			public event FinishedEventHandler FinishedEvent;
 			
 
 			public ThreadWithOsis(ListBox InBox, ZefBibleBuilder inBible)
 			{
 				this.FileList = InBox;
+				this.Files = new ArrayList(InBox.Items);
 				this.WorkBible = inBible;
 			}
 			
 			public void ConnvertOsis()
 			{
-				foreach (string file in FileList.Items) 
+				foreach (string file in Files) 
 				{
 					WorkBible.OsisBible2Zef(file);
 				}
@@ -1362,6 +1409,7 @@ namespace winZefConv
 		{
 			private ZefBibleBuilder WorkBible;
 			private ListBox FileList;
+			private ArrayList Files;
 			private string Sign;
 			private DataSet DG;
 			public event FinishedEventHandler FinishedEvent;
@@ -1370,6 +1418,7 @@ namespace winZefConv
 			public ThreadWithVpl(ListBox InBox, ref ZefBibleBuilder inBible, DataSet G, string sig)
 			{
 				this.FileList = InBox;
+				this.Files = new ArrayList(InBox.Items);
 				this.WorkBible = inBible;
 				this.DG = G;
 				this.Sign = sig;
@@ -1381,7 +1430,7 @@ namespace winZefConv
 				// Start stay disabled.
 				try
 				{
-					foreach (string file in FileList.Items) 
+					foreach (string file in Files) 
 					{
 						WorkBible.CommonVpl2Zef(file,DG);
 					}
@@ -1402,6 +1451,7 @@ namespace winZefConv
 		{
 			private ZefBibleBuilder WorkBible;
 			private ListBox FileList;
+			private object SelectedFile;
 			private string paswo, bookn;
 			private bool rtf2utf8, rawrtf;
 			private DataSet DG;
@@ -1411,6 +1461,7 @@ namespace winZefConv
 			public ThreadWith_eSword(ListBox InBox, ref ZefBibleBuilder inBible, DataSet G, string pasw, string book, bool rtf2utf, bool rawtext)
 			{
 				this.FileList = InBox;
+				this.SelectedFile = InBox.SelectedItem;
 				this.WorkBible = inBible;
 				this.DG = G;
 				this.paswo = pasw;
@@ -1425,7 +1476,7 @@ namespace winZefConv
 				{
 					// Throws when nothing is selected; the catch then ends the thread without
 					// raising FinishedEvent.
-					string file=FileList.SelectedItem.ToString();
+					string file=SelectedFile.ToString();
 					WorkBible.eSwordtoZEef(file, paswo, bookn, rtf2utf8 ,rawrtf);
 
 					EventArgs e = new EventArgs();
@@ -1444,6 +1495,7 @@ namespace winZefConv
 		{
 			private ZefBibleBuilder WorkBible;
 			private ListBox FileList;
+			private ArrayList Files;
 			private string Sign;
 			private DataSet DG;
 			public event FinishedEventHandler FinishedEvent;
@@ -1452,6 +1504,7 @@ namespace winZefConv
 			public ThreadWithHFA(ListBox InBox, ref ZefBibleBuilder inBible, DataSet G, string sig)
 			{
 				this.FileList = InBox;
+				this.Files = new ArrayList(InBox.Items);
 				this.WorkBible = inBible;
 				this.DG = G;
 				this.Sign = sig;
@@ -1461,16 +1514,16 @@ namespace winZefConv
 			{
 				try
 				{
-					foreach (string file in FileList.Items) 
+					foreach (string file in Files) 
 					{
-						// FinishedEvent is raised inside the loop, so OnConvertFinished runs once
-						// per list entry.
+						// The list holds only status lines and SmartHFACard reads the card's fixed
+						// folder, so the card is converted once.
 						WorkBible.SmartHFACard(file); //smart card 
-
-						
-						EventArgs e = new EventArgs();
-						FinishedEvent(this,e);
+						break;
 					}
+
+					EventArgs e = new EventArgs();
+					FinishedEvent(this,e);
 				}
 				catch(Exception ex)
 				{
