@@ -538,9 +538,10 @@ namespace winZefConv
 				DialogResult message =	MessageBox.Show("Möchten Sie das Ergebnis der Konvertierung speichern?",
 					"Zefania XML Textkonverter",
 					MessageBoxButtons.YesNo);
-				// PerformClick opens the same save dialog as the Save button and then drops the
-				// builder.
-				if(message == DialogResult.Yes) buttonSave.PerformClick();
+				// This opens the same save dialog as the Save button and then drops the builder. It
+				// is called directly, as PerformClick does nothing while the template tab hides the
+				// button.
+				if(message == DialogResult.Yes) buttonSave_Click(buttonSave, EventArgs.Empty);
 			}
 		}
 		
@@ -836,7 +837,7 @@ namespace winZefConv
 						// der Elemente ablaufen sollen
 						AbortConvertierungThreads();
 						this.buttonSave.Enabled =true;
-						this.buttonSave.PerformClick();
+						this.buttonSave_Click(this.buttonSave, EventArgs.Empty);
 						
 						if (vorlageChanged)
 							if (MessageBox.Show("Möchten Sie die Änderung in der Vorlage für Buchkennungen speichern?","Zefania XML Textkonverter",MessageBoxButtons.YesNo)==DialogResult.Yes)
