@@ -63,6 +63,38 @@ namespace winZefConv.Tests
 		}
 
 		[Fact]
+		public void Progress_from_a_worker_thread_reaches_the_title_on_the_window_thread()
+		{
+			WinForm shown = null;
+			ManualResetEvent ready = new ManualResetEvent(false);
+			Thread ui = new Thread(delegate ()
+			{
+				shown = new WinForm();
+				shown.Shown += delegate { ready.Set(); };
+				Application.Run(shown);
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.Start();
+			Assert.True(ready.WaitOne(30000));
+			bool check = Control.CheckForIllegalCrossThreadCalls;
+			Control.CheckForIllegalCrossThreadCalls = true;
+			try
+			{
+				// The builder raises OnMessage on the conversion's thread, as AT_EUEToZef does.
+				Call(shown, "NewBible_OnMessage", null, EventArgs.Empty, "process book: 30");
+				Assert.Equal("process book: 30", shown.Invoke(new Func<string>(delegate { return shown.Text; })));
+			}
+			finally
+			{
+				Control.CheckForIllegalCrossThreadCalls = check;
+				// Hidden first: under Mono a closed window's status bar stays mapped and would be found by the start test.
+				shown.Invoke(new MethodInvoker(shown.Hide));
+				shown.Invoke(new MethodInvoker(shown.Close));
+				ui.Join(10000);
+			}
+		}
+
+		[Fact]
 		public void Save_writes_the_chosen_file_with_angle_brackets_and_removes_the_temporary_file()
 		{
 			ZefBibleBuilder bible = Bible();
