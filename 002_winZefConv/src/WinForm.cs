@@ -505,11 +505,6 @@ namespace winZefConv
 				NewBible.SetAttributeOnBIBLEBOOK(Attribut3.Value, attBibleBook.bname, book_name);
 				NewBible.SetAttributeOnBIBLEBOOK(Attribut3.Value, attBibleBook.bsname, book_name_long);
 			}
-			catch(ThreadAbortException)
-			{
-				// A conversion thread that runs this handler itself ends above; that is no error
-				// for the title.
-			}
 			catch(Exception ex)
 			{
 				this.Text = ex.Message;
