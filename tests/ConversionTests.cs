@@ -39,7 +39,7 @@ namespace winZefConv.Tests
 			bool finished = false;
 			WinForm.ThreadWithOsis worker = new WinForm.ThreadWithOsis(Files(plain, spaced), bible);
 			worker.FinishedEvent += delegate { finished = true; };
-			worker.ConnvertOsis();
+			worker.ConvertOsis();
 
 			Assert.True(finished);
 			Assert.False(bible.hasError);
@@ -67,7 +67,7 @@ namespace winZefConv.Tests
 			bool finished = false;
 			WinForm.ThreadWithUnbound worker = new WinForm.ThreadWithUnbound(Files(file), bible);
 			worker.FinishedEvent += delegate { finished = true; };
-			worker.ConnvertUnbound();
+			worker.ConvertUnbound();
 
 			Assert.True(finished);
 			Assert.False(bible.hasError);
@@ -106,7 +106,7 @@ namespace winZefConv.Tests
 			bool finished = false;
 			WinForm.ThreadWithVpl worker = new WinForm.ThreadWithVpl(Files(file), ref bible, template, ":");
 			worker.FinishedEvent += delegate { finished = true; };
-			worker.ConnvertVpl();
+			worker.ConvertVpl();
 
 			Assert.True(finished);
 			Assert.False(bible.hasError);
@@ -138,7 +138,7 @@ namespace winZefConv.Tests
 			string second = Write(dir, "ps.txt", "*Ps\n23:1 Der HERR ist mein Hirte.\n23:2 Er weidet mich.\n<XREF>Joh 10:11</XREF>\n");
 			ZefBibleBuilder bible = Bible();
 			WinForm.ThreadWithVpl worker = new WinForm.ThreadWithVpl(Files(first, second), ref bible, Get<DataSet>(Window, "dsBnames"), ":");
-			worker.ConnvertVpl();
+			worker.ConvertVpl();
 
 			Assert.Equal("Anfang", Verse(bible, 1, 1, 1).NextSibling.InnerText);
 			Assert.Null(bible.FXmlBible.SelectSingleNode("//CAPTION"));
@@ -229,7 +229,7 @@ namespace winZefConv.Tests
 			WinForm.ThreadWithHFA worker = new WinForm.ThreadWithHFA(Files("Bibel Card 2.0-HFA gefunden!", "Zum Konvertieren 'Start' drücken."),
 				ref bible, Get<DataSet>(Window, "dsBnames"), ":");
 			worker.FinishedEvent += delegate { finished++; };
-			worker.ConnvertHFA();
+			worker.ConvertHFA();
 
 			Assert.Equal(1, finished);
 		}

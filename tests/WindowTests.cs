@@ -136,7 +136,7 @@ namespace winZefConv.Tests
 			files.Items.Add(Write(dir, "new.txt", "40N\t1\t1\tDies ist das Buch\n"));
 			WinForm.ThreadWithUnbound worker = new WinForm.ThreadWithUnbound(files, opened);
 			worker.FinishedEvent += delegate { };
-			worker.ConnvertUnbound();
+			worker.ConvertUnbound();
 
 			Assert.Equal("Im Anfang", Verse(opened, 1, 1, 1).InnerText);
 			Assert.Equal("Dies ist das Buch", Verse(opened, 40, 1, 1).InnerText);

@@ -23,7 +23,7 @@ namespace winZefConv
 		private CalveRix.ZefBookNames MapBnames = new ZefBookNames(@"snames.xml");
 		
 		private DataSet dsBnames =new DataSet("Buchnamen");
-		private DataTable t ;
+		private DataTable Buch ;
 		private DataRow[] foundRows ;
 		private string AppDir , SourceDir, ModulDir, TemplateName = "german.xml";
 		
@@ -56,8 +56,8 @@ namespace winZefConv
 		private System.Windows.Forms.Button buttonVorlageSpeich;
 		private System.Windows.Forms.Button buttonVorlage;
 		private System.Windows.Forms.TextBox textBoxSwordPass;
-		private System.Windows.Forms.Label labelSworPass;
-		private System.Windows.Forms.ComboBox listBoxBookNames;
+		private System.Windows.Forms.Label labelSwordPass;
+		private System.Windows.Forms.ComboBox comboBoxBookNames;
 		private System.Windows.Forms.CheckBox checkBoxRtf2UniCode;
 		private System.Windows.Forms.ComboBox comboBoxEncodings;
 		private System.Windows.Forms.CheckBox checkBoxRawRtf;
@@ -93,8 +93,8 @@ namespace winZefConv
 			this.checkBoxRawRtf = new System.Windows.Forms.CheckBox();
 			this.comboBoxEncodings = new System.Windows.Forms.ComboBox();
 			this.checkBoxRtf2UniCode = new System.Windows.Forms.CheckBox();
-			this.listBoxBookNames = new System.Windows.Forms.ComboBox();
-			this.labelSworPass = new System.Windows.Forms.Label();
+			this.comboBoxBookNames = new System.Windows.Forms.ComboBox();
+			this.labelSwordPass = new System.Windows.Forms.Label();
 			this.textBoxSwordPass = new System.Windows.Forms.TextBox();
 			this.buttonXmlBibel = new System.Windows.Forms.Button();
 			this.buttonSave = new System.Windows.Forms.Button();
@@ -139,8 +139,8 @@ namespace winZefConv
 			this.tabPageQuelldateien.Controls.Add(this.checkBoxRawRtf);
 			this.tabPageQuelldateien.Controls.Add(this.comboBoxEncodings);
 			this.tabPageQuelldateien.Controls.Add(this.checkBoxRtf2UniCode);
-			this.tabPageQuelldateien.Controls.Add(this.listBoxBookNames);
-			this.tabPageQuelldateien.Controls.Add(this.labelSworPass);
+			this.tabPageQuelldateien.Controls.Add(this.comboBoxBookNames);
+			this.tabPageQuelldateien.Controls.Add(this.labelSwordPass);
 			this.tabPageQuelldateien.Controls.Add(this.textBoxSwordPass);
 			this.tabPageQuelldateien.Controls.Add(this.buttonXmlBibel);
 			this.tabPageQuelldateien.Controls.Add(this.buttonSave);
@@ -199,23 +199,23 @@ namespace winZefConv
 			this.checkBoxRtf2UniCode.TabIndex = 21;
 			this.checkBoxRtf2UniCode.Text = "rtf-fragments to utf8";
 			// 
-			// listBoxBookNames
+			// comboBoxBookNames
 			// 
-			this.listBoxBookNames.Location = new System.Drawing.Point(328, 288);
-			this.listBoxBookNames.Name = "listBoxBookNames";
-			this.listBoxBookNames.Size = new System.Drawing.Size(72, 21);
-			this.listBoxBookNames.TabIndex = 20;
-			this.listBoxBookNames.Text = "alles";
+			this.comboBoxBookNames.Location = new System.Drawing.Point(328, 288);
+			this.comboBoxBookNames.Name = "comboBoxBookNames";
+			this.comboBoxBookNames.Size = new System.Drawing.Size(72, 21);
+			this.comboBoxBookNames.TabIndex = 20;
+			this.comboBoxBookNames.Text = "alles";
 			// 
-			// labelSworPass
+			// labelSwordPass
 			// 
-			this.labelSworPass.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.labelSworPass.Location = new System.Drawing.Point(16, 288);
-			this.labelSworPass.Name = "labelSworPass";
-			this.labelSworPass.Size = new System.Drawing.Size(128, 23);
-			this.labelSworPass.TabIndex = 18;
-			this.labelSworPass.Text = "Sword-Modul-Passwort";
-			this.labelSworPass.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
+			this.labelSwordPass.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.labelSwordPass.Location = new System.Drawing.Point(16, 288);
+			this.labelSwordPass.Name = "labelSwordPass";
+			this.labelSwordPass.Size = new System.Drawing.Size(128, 23);
+			this.labelSwordPass.TabIndex = 18;
+			this.labelSwordPass.Text = "Sword-Modul-Passwort";
+			this.labelSwordPass.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
 			// 
 			// textBoxSwordPass
 			// 
@@ -423,8 +423,7 @@ namespace winZefConv
 			}
 			catch(Exception ex)
 			{
-				string tmp = ex.Message;
-				MessageBox.Show(tmp, "Zefania XML Textkonverter");
+				MessageBox.Show(ex.Message, "Zefania XML Textkonverter");
 			}
 		}
 
@@ -434,7 +433,7 @@ namespace winZefConv
 			//XML-Bible-Markup-Language arbeitet buchorientiert
 			//Für jeden Vers wird der bookname 
 			//für das Buch des Verses gesetzt.
-			string book_name = "not found", book_name_long = "not found";
+			string book_name = "not found", book_name_short = "not found";
 			// The builder raises this on the worker thread; the window is changed on its own thread.
 			if(InvokeRequired)
 			{
@@ -446,17 +445,15 @@ namespace winZefConv
 			{
 				// The verse node sits inside its chapter node, which sits inside its book node.
 				// Verse, chapter and book numbers are read from those three levels.
-				XmlNode Attribut = verses.Attributes.GetNamedItem("vnumber");
-				XmlNode temp = verses.ParentNode;
-				XmlNode Attribut2 = temp.Attributes.GetNamedItem("cnumber");
-				XmlNode temp2 = verses.ParentNode.ParentNode;
-				XmlNode Attribut3 = temp2.Attributes.GetNamedItem("bnumber");
+				XmlNode vnumber = verses.Attributes.GetNamedItem("vnumber");
+				XmlNode cnumber = verses.ParentNode.Attributes.GetNamedItem("cnumber");
+				XmlNode bnumber = verses.ParentNode.ParentNode.Attributes.GetNamedItem("bnumber");
 
 				// Single quotes are doubled so the value stays a valid DataTable.Select string
 				// literal, e.g. 1'a becomes 1''a. Buchnummer is typed Int16, so the literal is
 				// compared as a number.
-				string sLookupfor = "Buchnummer = '" + Attribut3.Value.Replace("'", "''") + "'";
-				foundRows = t.Select(sLookupfor); 
+				string sLookupfor = "Buchnummer = '" + bnumber.Value.Replace("'", "''") + "'";
+				foundRows = Buch.Select(sLookupfor); 
 								
 				//Suche in der Vorlage der Buchnamen
 				if (foundRows.Length >0)
@@ -464,7 +461,7 @@ namespace winZefConv
 					// The indices follow the column order set in WinForm_Load (Buchnummer,
 					// BuchKurz, BuchLang). Index 2 goes to bname and index 1 goes to bsname.
 					book_name = foundRows[0].ItemArray[2].ToString();
-					book_name_long = foundRows[0].ItemArray[1].ToString();
+					book_name_short = foundRows[0].ItemArray[1].ToString();
 				}
 				else
 				{
@@ -490,20 +487,20 @@ namespace winZefConv
 				}
 				
 				// The window title shows progress as "bookname chapter,verse text".
-				string[] wiwert = new string[7];
-				wiwert[0] = book_name;
-				wiwert[1] = " ";
-				wiwert[2] = Attribut2.Value;
-				wiwert[3] = ",";
-				wiwert[4] = Attribut.Value;
-				wiwert[5] = " ";
-				wiwert[6] = verses.InnerText;
-				this.Text = string.Concat(wiwert);
+				string[] title = new string[7];
+				title[0] = book_name;
+				title[1] = " ";
+				title[2] = cnumber.Value;
+				title[3] = ",";
+				title[4] = vnumber.Value;
+				title[5] = " ";
+				title[6] = verses.InnerText;
+				this.Text = string.Concat(title);
 				
 				// Runs once per verse, so the book attributes are written again for every verse of
 				// the same book.
-				NewBible.SetAttributeOnBIBLEBOOK(Attribut3.Value, attBibleBook.bname, book_name);
-				NewBible.SetAttributeOnBIBLEBOOK(Attribut3.Value, attBibleBook.bsname, book_name_long);
+				NewBible.SetAttributeOnBIBLEBOOK(bnumber.Value, attBibleBook.bname, book_name);
+				NewBible.SetAttributeOnBIBLEBOOK(bnumber.Value, attBibleBook.bsname, book_name_short);
 			}
 			catch(Exception ex)
 			{
@@ -568,16 +565,16 @@ namespace winZefConv
 				switch (listBoxFileTyp.SelectedIndex)
 				{
 					case 0:
-						ThreadWithOsis toBjectOsis = new ThreadWithOsis(this.listBoxSourceFiles,NewBible);
-						toBjectOsis.FinishedEvent +=new ThreadWithOsis.FinishedEventHandler(this.OnConvertFinished);
-						ConvertOsis = new Thread(new ThreadStart(toBjectOsis.ConnvertOsis));
+						ThreadWithOsis workerOsis = new ThreadWithOsis(this.listBoxSourceFiles,NewBible);
+						workerOsis.FinishedEvent +=new ThreadWithOsis.FinishedEventHandler(this.OnConvertFinished);
+						ConvertOsis = new Thread(new ThreadStart(workerOsis.ConvertOsis));
 						ConvertOsis.Start();
 						break;
 
 					case 1:
-						ThreadWithUnbound toBjectUnBound = new ThreadWithUnbound(this.listBoxSourceFiles,NewBible);
-						toBjectUnBound.FinishedEvent +=new ThreadWithUnbound.FinishedEventHandler(this.OnConvertFinished);
-						ConvertUnbound = new Thread(new ThreadStart(toBjectUnBound.ConnvertUnbound));
+						ThreadWithUnbound workerUnbound = new ThreadWithUnbound(this.listBoxSourceFiles,NewBible);
+						workerUnbound.FinishedEvent +=new ThreadWithUnbound.FinishedEventHandler(this.OnConvertFinished);
+						ConvertUnbound = new Thread(new ThreadStart(workerUnbound.ConvertUnbound));
 						ConvertUnbound.Start();
 						break;
 
@@ -585,16 +582,16 @@ namespace winZefConv
 						// The ref argument only passes the current reference. The worker keeps
 						// that builder, so later assignments to NewBible do not affect a running
 						// conversion.
-						ThreadWithVpl toBjectVPL = new ThreadWithVpl(this.listBoxSourceFiles,ref NewBible, this.dsBnames,":");
-						toBjectVPL.FinishedEvent +=new ThreadWithVpl.FinishedEventHandler(this.OnConvertFinished);
-						 ConvertVPL = new Thread(new ThreadStart(toBjectVPL.ConnvertVpl));
+						ThreadWithVpl workerVPL = new ThreadWithVpl(this.listBoxSourceFiles,ref NewBible, this.dsBnames,":");
+						workerVPL.FinishedEvent +=new ThreadWithVpl.FinishedEventHandler(this.OnConvertFinished);
+						 ConvertVPL = new Thread(new ThreadStart(workerVPL.ConvertVpl));
 						ConvertVPL.Start();
 						break;
 
 					case 3:
-						ThreadWithHFA toBjectHFA = new ThreadWithHFA(this.listBoxSourceFiles,ref NewBible, this.dsBnames,":");
-						toBjectHFA.FinishedEvent +=new ThreadWithHFA.FinishedEventHandler(this.OnConvertFinished);
-						 ConvertHFA = new Thread(new ThreadStart(toBjectHFA.ConnvertHFA));
+						ThreadWithHFA workerHFA = new ThreadWithHFA(this.listBoxSourceFiles,ref NewBible, this.dsBnames,":");
+						workerHFA.FinishedEvent +=new ThreadWithHFA.FinishedEventHandler(this.OnConvertFinished);
+						 ConvertHFA = new Thread(new ThreadStart(workerHFA.ConvertHFA));
 						 // The HFA metadata is written before the thread starts, so it is already
 						 // present while the conversion runs.
 						 WriteInfo_hfa2();
@@ -603,27 +600,27 @@ namespace winZefConv
 					
 					case 4:
 						NewBible.EncodingName = comboBoxEncodings.Text;
-						// The short name chosen in listBoxBookNames is mapped to a book number
+						// The short name chosen in comboBoxBookNames is mapped to a book number
 						// using the German name table.
-						string book_number = MapBnames.GetBookNumberAsString(listBoxBookNames.Text,"german");
-						ThreadWith_eSword toBjecteSword = new ThreadWith_eSword(this.listBoxSourceFiles,ref NewBible,this.dsBnames, 
+						string book_number = MapBnames.GetBookNumberAsString(comboBoxBookNames.Text,"german");
+						ThreadWith_eSword workereSword = new ThreadWith_eSword(this.listBoxSourceFiles,ref NewBible,this.dsBnames, 
 							this.textBoxSwordPass.Text, book_number, this.checkBoxRtf2UniCode.Checked, this.checkBoxRawRtf.Checked);
-						toBjecteSword.FinishedEvent +=new ThreadWith_eSword.FinishedEventHandler(this.OnConvertFinished);
-						ConverteSword= new Thread(new ThreadStart(toBjecteSword.ConnverteSword)); 
+						workereSword.FinishedEvent +=new ThreadWith_eSword.FinishedEventHandler(this.OnConvertFinished);
+						ConverteSword= new Thread(new ThreadStart(workereSword.ConverteSword)); 
 						ConverteSword.Start();
 						break;
 
 					case 5:
-						ThreadWithAufbruch toBjectAufbruch = new ThreadWithAufbruch(this.listBoxSourceFiles,ref NewBible);
-						toBjectAufbruch.FinishedEvent +=new ThreadWithAufbruch.FinishedEventHandler(this.OnConvertFinished);
-						ConvertAufbruch = new Thread(new ThreadStart(toBjectAufbruch.ConnvertAufbruch));
+						ThreadWithAufbruch workerAufbruch = new ThreadWithAufbruch(this.listBoxSourceFiles,ref NewBible);
+						workerAufbruch.FinishedEvent +=new ThreadWithAufbruch.FinishedEventHandler(this.OnConvertFinished);
+						ConvertAufbruch = new Thread(new ThreadStart(workerAufbruch.ConvertAufbruch));
 						ConvertAufbruch.Start();
 						break;
 
 					case 6:
-						ThreadWithEUE toBjectEUE = new ThreadWithEUE(this.listBoxSourceFiles,ref NewBible, AppDir + "\\template\\sc_eue.xml");
-						toBjectEUE.FinishedEvent +=new ThreadWithEUE.FinishedEventHandler(this.OnConvertFinished);
-						ConvertEUE = new Thread(new ThreadStart(toBjectEUE.ConnvertEUE));
+						ThreadWithEUE workerEUE = new ThreadWithEUE(this.listBoxSourceFiles,ref NewBible, AppDir + "\\template\\sc_eue.xml");
+						workerEUE.FinishedEvent +=new ThreadWithEUE.FinishedEventHandler(this.OnConvertFinished);
+						ConvertEUE = new Thread(new ThreadStart(workerEUE.ConvertEUE));
 						ConvertEUE.Start();
 						break;
 				}//End switch
@@ -651,12 +648,12 @@ namespace winZefConv
 			// The template tab is hidden at startup. Only the VPL type shows it again, because
 			// only VPL uses dsBnames.
 			tabControl1.TabPages.Remove(this.TabVorlage);
-			this.listBoxBookNames.Items.Clear();
+			this.comboBoxBookNames.Items.Clear();
 			ArrayList BookNamesShort;
 			MapBnames.GetShortBookNamesList(out BookNamesShort,"german",biblePortion.all); 
 			
-			this.listBoxBookNames.Items.Add ("alles");
-			foreach(string bookname in BookNamesShort) listBoxBookNames.Items.Add(bookname);
+			this.comboBoxBookNames.Items.Add ("alles");
+			foreach(string bookname in BookNamesShort) comboBoxBookNames.Items.Add(bookname);
 
 			NewBible.SetAttributeOnXMLBIBLE(attXmlBible.version, "2.0.0.0");
 			NewBible.SetAttributeOnXMLBIBLE(attXmlBible.status, "v");
@@ -671,15 +668,15 @@ namespace winZefConv
 
 
 			dsBnames.Tables.Add("BUCH");
-			t = dsBnames.Tables["BUCH"];
+			Buch = dsBnames.Tables["BUCH"];
 			// The handler is attached before ReadXml. Loading rows raises RowChanged, which is why
 			// vorlageChanged and the save button are reset after readBookNames.
-			t.RowChanged += new DataRowChangeEventHandler(this.Row_Changed);
-			t.Columns.Add("Buchnummer" );
-			t.Columns.Add("BuchKurz" );
-			t.Columns.Add("BuchLang");
+			Buch.RowChanged += new DataRowChangeEventHandler(this.Row_Changed);
+			Buch.Columns.Add("Buchnummer" );
+			Buch.Columns.Add("BuchKurz" );
+			Buch.Columns.Add("BuchLang");
 			// The column type must be set while the table is still empty.
-			t.Columns["Buchnummer"].DataType = Type.GetType("System.Int16");
+			Buch.Columns["Buchnummer"].DataType = Type.GetType("System.Int16");
 
 
 			// Writes a template file for every language the name table lists that has no file yet.
@@ -723,18 +720,17 @@ namespace winZefConv
 		{
 			try
 			{
-				System.Text.Encoding Encoder = System.Text.Encoding.GetEncoding(encoding);
-				string seceret = HexPass;
+				System.Text.Encoding passEncoding = System.Text.Encoding.GetEncoding(encoding);
 				string password = "";
 				byte[] bpass = new Byte[1];
 				char[] s = {' '};
 
-				string[] pass = seceret.Split(s);
+				string[] pass = HexPass.Split(s);
 				foreach (string p in pass)
 				{
 					byte b = Convert.ToByte(p,16);
 					bpass[0] = b;
-					password += Encoder.GetString(bpass);
+					password += passEncoding.GetString(bpass);
 				}
 				return password;
 			}
@@ -780,14 +776,14 @@ namespace winZefConv
 		/// Any exception gives false; since the delete comes last, a failure leaves the temporary
 		/// file in place.
 		/// </summary>
-		private bool SpitzeKlammern(string path, string moduldir)
+		private bool SpitzeKlammern(string path, string target)
 		{
 			StreamReader srte = null;
 			StreamWriter swri = null;
 			try
 			{
 				srte = File.OpenText( path);
-				swri = File.CreateText(moduldir);
+				swri = File.CreateText(target);
 				string tempstr;
 				while ((tempstr=srte.ReadLine())!=null)
 				{
@@ -860,7 +856,7 @@ namespace winZefConv
 		{
 			// Only the first selected item is removed per key press, even when several are
 			// selected.
-			if(e.KeyCode.ToString() == "Delete") 
+			if(e.KeyCode == Keys.Delete) 
 				listBoxSourceFiles.Items.Remove(listBoxSourceFiles.SelectedItem);
 		}
 		
@@ -871,7 +867,7 @@ namespace winZefConv
 			openFileDialog1.InitialDirectory = ModulDir;
 			if(openFileDialog1.ShowDialog()==DialogResult.OK)
 			{
-				string mod_name = openFileDialog1.FileName.ToString();
+				string mod_name = openFileDialog1.FileName;
 				// The next Start reuses this builder because it is not null.
 				NewBible = new ZefBibleBuilder(mod_name,AppDir + "\\" + "snames.xml");		
 				ModulDir = Path.GetDirectoryName(mod_name);
@@ -933,15 +929,13 @@ namespace winZefConv
 						ArrayList BookNamesLong, BookNamesShort;
 						MapBnames.GetLongBookNamesList(out BookNamesLong, Lang, biblePortion.all); 
 						MapBnames.GetShortBookNamesList(out BookNamesShort, Lang, biblePortion.all); 
-						int i=0;
 						for (int x = 0;x < BookNamesLong.Count;x++)
 						{
 							wrvorl.WriteLine("<BUCH>");
-							wrvorl.WriteLine("<Buchnummer>" + MapBnames.GetBookNumberAsString(BookNamesShort[i].ToString(),Lang.ToString()) + "</Buchnummer>");
-							wrvorl.WriteLine("<BuchKurz>" + BookNamesShort[i].ToString() + "</BuchKurz>");
-							wrvorl.WriteLine("<BuchLang>" + BookNamesLong[i].ToString() + "</BuchLang>");
+							wrvorl.WriteLine("<Buchnummer>" + MapBnames.GetBookNumberAsString(BookNamesShort[x].ToString(),Lang) + "</Buchnummer>");
+							wrvorl.WriteLine("<BuchKurz>" + BookNamesShort[x].ToString() + "</BuchKurz>");
+							wrvorl.WriteLine("<BuchLang>" + BookNamesLong[x].ToString() + "</BuchLang>");
 							wrvorl.WriteLine("</BUCH>");
-							i++;
 						}
 						wrvorl.WriteLine("</Buchnamen>");
 						wrvorl.Close();
@@ -975,9 +969,9 @@ namespace winZefConv
 			checkBoxRawRtf.Visible = false;
 			checkBoxRtf2UniCode.Visible = false;
 			comboBoxEncodings.Visible = false;
-			labelSworPass.Visible = false;
+			labelSwordPass.Visible = false;
 			textBoxSwordPass.Visible= false;
-			listBoxBookNames.Visible = false;
+			comboBoxBookNames.Visible = false;
 			buttonSave.Enabled = NewBible != null;
 			buttonStart.Enabled = true;
 			buttonXmlBibel.Enabled = true;
@@ -997,9 +991,9 @@ namespace winZefConv
 					listBoxSourceFiles.Items.Add("Zum Konvertieren 'Start' drücken.");
 					buttonDateien.Enabled = false;
 					this.listBoxSourceFiles.Enabled = false;
-					this.labelSworPass.Visible = false;
+					this.labelSwordPass.Visible = false;
 					this.textBoxSwordPass.Visible = false;
-					this.listBoxBookNames.Visible = false;
+					this.comboBoxBookNames.Visible = false;
 				}
 				else
 				{
@@ -1018,9 +1012,9 @@ namespace winZefConv
 			{
 				if(TabVorlage != null) tabControl1.TabPages.Add(this.TabVorlage);
 				listBoxSourceFiles.Items.Clear();
-				this.labelSworPass.Visible = false;
+				this.labelSwordPass.Visible = false;
 				this.textBoxSwordPass.Visible = false;
-				this.listBoxBookNames.Visible = false;
+				this.comboBoxBookNames.Visible = false;
 				buttonDateien.Enabled = true;
 				this.listBoxSourceFiles.Enabled = true;
 			}
@@ -1028,9 +1022,9 @@ namespace winZefConv
 			if(listBoxFileTyp.SelectedIndex == 0) // OSIS
 			{
 				listBoxSourceFiles.Items.Clear();
-				this.labelSworPass.Visible = false;
+				this.labelSwordPass.Visible = false;
 				this.textBoxSwordPass.Visible = false;
-				this.listBoxBookNames.Visible = false;
+				this.comboBoxBookNames.Visible = false;
 				buttonDateien.Enabled = true;
 				this.listBoxSourceFiles.Enabled = true;
 			}
@@ -1038,9 +1032,9 @@ namespace winZefConv
 			if(listBoxFileTyp.SelectedIndex ==1)
 			{
 				listBoxSourceFiles.Items.Clear();
-				this.labelSworPass.Visible = false;
+				this.labelSwordPass.Visible = false;
 				this.textBoxSwordPass.Visible = false;
-				this.listBoxBookNames.Visible = false;
+				this.comboBoxBookNames.Visible = false;
 				buttonDateien.Enabled = true;
 				this.listBoxSourceFiles.Enabled = true;
 			}
@@ -1052,9 +1046,9 @@ namespace winZefConv
 				listBoxSourceFiles.SelectionMode = SelectionMode.One;
 				listBoxSourceFiles.Items.Clear();
 				ListESwordModuls();
-				this.labelSworPass.Visible = true;
+				this.labelSwordPass.Visible = true;
 				this.textBoxSwordPass.Visible = true;
-				this.listBoxBookNames.Visible = true;
+				this.comboBoxBookNames.Visible = true;
 				this.checkBoxRtf2UniCode.Visible = true;
 				this.comboBoxEncodings.Visible = true;
 				this.checkBoxRawRtf.Visible = true;
@@ -1091,9 +1085,9 @@ namespace winZefConv
 					listBoxSourceFiles.Items.Add("Zum Konvertieren 'Start' drücken.");
 					buttonDateien.Enabled = false;
 					this.listBoxSourceFiles.Enabled = false;
-					this.labelSworPass.Visible = false;
+					this.labelSwordPass.Visible = false;
 					this.textBoxSwordPass.Visible = false;
-					this.listBoxBookNames.Visible = false;
+					this.comboBoxBookNames.Visible = false;
 					this.buttonXmlBibel.Enabled = false;
 				}
 				else
@@ -1145,9 +1139,9 @@ namespace winZefConv
 					listBoxSourceFiles.Items.Add("Zum Konvertieren 'Start' drücken.");
 					buttonDateien.Enabled = false;
 					this.listBoxSourceFiles.Enabled = false;
-					this.labelSworPass.Visible = false;
+					this.labelSwordPass.Visible = false;
 					this.textBoxSwordPass.Visible = false;
-					this.listBoxBookNames.Visible = false;
+					this.comboBoxBookNames.Visible = false;
 					this.buttonXmlBibel.Enabled = false;
 				}
 				else
@@ -1197,7 +1191,7 @@ namespace winZefConv
 				NewBible.SetDublinCore(dublinCore.publisher,"Brunnen-Verlag");
 				NewBible.SetDublinCore(dublinCore.rights,"Brunnen-Verlag");
 				NewBible.SetDublinCore(dublinCore.description,"Lese täglich in der Bibel");
-				NewBible.SetDublinCore(dublinCore.contributors,Environment.UserName.ToString());
+				NewBible.SetDublinCore(dublinCore.contributors,Environment.UserName);
 				NewBible.SetDublinCore(dublinCore.coverage,"bible");
 				// Reset so that the metadata alone does not trigger the save prompt on close.
 				NewBible.isChanged = false;
@@ -1284,7 +1278,7 @@ namespace winZefConv
 				pnames = path2Names;
 			}
 			
-			public void ConnvertEUE()
+			public void ConvertEUE()
 			{
 				string source = "";
 				string[] drives = Environment.GetLogicalDrives();
@@ -1320,7 +1314,7 @@ namespace winZefConv
 				this.FileList = InBox;
 			}
 			
-			public void ConnvertAufbruch()
+			public void ConvertAufbruch()
 			{
 				// If no card is found, ".." is passed to the builder as the source.
 				string source = "..";
@@ -1358,7 +1352,7 @@ namespace winZefConv
 				this.Files = new ArrayList(InBox.Items);
 			}
 			
-			public void ConnvertUnbound()
+			public void ConvertUnbound()
 			{
 				// The items were copied on the form's thread, so the list may change meanwhile.
 				foreach (string file in Files) 
@@ -1387,7 +1381,7 @@ namespace winZefConv
 				this.WorkBible = inBible;
 			}
 			
-			public void ConnvertOsis()
+			public void ConvertOsis()
 			{
 				foreach (string file in Files) 
 				{
@@ -1407,20 +1401,20 @@ namespace winZefConv
 			private ListBox FileList;
 			private ArrayList Files;
 			private string Sign;
-			private DataSet DG;
+			private DataSet Bnames;
 			public event FinishedEventHandler FinishedEvent;
 			
 
-			public ThreadWithVpl(ListBox InBox, ref ZefBibleBuilder inBible, DataSet G, string sig)
+			public ThreadWithVpl(ListBox InBox, ref ZefBibleBuilder inBible, DataSet bnames, string sig)
 			{
 				this.FileList = InBox;
 				this.Files = new ArrayList(InBox.Items);
 				this.WorkBible = inBible;
-				this.DG = G;
+				this.Bnames = bnames;
 				this.Sign = sig;
 			}
 			
-			public void ConnvertVpl()
+			public void ConvertVpl()
 			{
 				// If a conversion throws, FinishedEvent is not raised, so the buttons disabled at
 				// Start stay disabled.
@@ -1428,15 +1422,14 @@ namespace winZefConv
 				{
 					foreach (string file in Files) 
 					{
-						WorkBible.CommonVpl2Zef(file,DG);
+						WorkBible.CommonVpl2Zef(file,Bnames);
 					}
 
 					EventArgs e = new EventArgs();
 					FinishedEvent(this,e);
 				}
-				catch(Exception ex)
+				catch(Exception)
 				{
-					string error = ex.Message;
 				}
 			}
 		
@@ -1450,23 +1443,23 @@ namespace winZefConv
 			private object SelectedFile;
 			private string paswo, bookn;
 			private bool rtf2utf8, rawrtf;
-			private DataSet DG;
+			private DataSet Bnames;
 			public event FinishedEventHandler FinishedEvent;
 			
 
-			public ThreadWith_eSword(ListBox InBox, ref ZefBibleBuilder inBible, DataSet G, string pasw, string book, bool rtf2utf, bool rawtext)
+			public ThreadWith_eSword(ListBox InBox, ref ZefBibleBuilder inBible, DataSet bnames, string pasw, string book, bool rtf2utf, bool rawtext)
 			{
 				this.FileList = InBox;
 				this.SelectedFile = InBox.SelectedItem;
 				this.WorkBible = inBible;
-				this.DG = G;
+				this.Bnames = bnames;
 				this.paswo = pasw;
 				this.bookn = book;
 				this.rtf2utf8 = rtf2utf;
 				this.rawrtf = rawtext;
 			}
 			
-			public void ConnverteSword()
+			public void ConverteSword()
 			{	
 				try
 				{
@@ -1478,9 +1471,8 @@ namespace winZefConv
 					EventArgs e = new EventArgs();
 					FinishedEvent(this,e);
 				}
-				catch(Exception ex)
+				catch(Exception)
 				{
-					string error = ex.Message;
 				}
 			}
 		
@@ -1493,20 +1485,20 @@ namespace winZefConv
 			private ListBox FileList;
 			private ArrayList Files;
 			private string Sign;
-			private DataSet DG;
+			private DataSet Bnames;
 			public event FinishedEventHandler FinishedEvent;
 			
 
-			public ThreadWithHFA(ListBox InBox, ref ZefBibleBuilder inBible, DataSet G, string sig)
+			public ThreadWithHFA(ListBox InBox, ref ZefBibleBuilder inBible, DataSet bnames, string sig)
 			{
 				this.FileList = InBox;
 				this.Files = new ArrayList(InBox.Items);
 				this.WorkBible = inBible;
-				this.DG = G;
+				this.Bnames = bnames;
 				this.Sign = sig;
 			}
 			
-			public void ConnvertHFA()
+			public void ConvertHFA()
 			{
 				try
 				{
@@ -1521,9 +1513,8 @@ namespace winZefConv
 					EventArgs e = new EventArgs();
 					FinishedEvent(this,e);
 				}
-				catch(Exception ex)
+				catch(Exception)
 				{
-					string error = ex.Message;
 				}
 			}
 		
