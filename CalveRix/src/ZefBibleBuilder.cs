@@ -134,39 +134,39 @@ namespace CalveRix
         /// <param name="sep">Separator</param>
         public void ZefGetLines(string ID,string sep)
         {
-            XmlNodeList Books = FXmlBible.DocumentElement.SelectNodes("descendant::VERS");
+            XmlNodeList Verses = FXmlBible.DocumentElement.SelectNodes("descendant::VERS");
             EventArgs e = new EventArgs();
             try
             {
                      
-                string Tmp;
-                XmlNode Chapter,Books2;
-                string Verse, ChaptNumber, BookNumber, BookName;
+                string Line;
+                XmlNode Chapter,Book;
+                string VerseNumber, ChaptNumber, BookNumber, BookName;
                 int LineIndex = 0;
               
-                foreach (XmlNode bk in Books)
+                foreach (XmlNode vers in Verses)
                 {
                     //remove childs
-                    XmlNodeList childs = bk.SelectNodes("descendant::child");
+                    XmlNodeList childs = vers.SelectNodes("descendant::child");
                     // Child nodes in the lists below a verse are removed from the document itself,
                     // so listing lines changes the Bible; a match that is not a direct child makes
                     // RemoveChild throw into the catch.
-                    foreach (XmlNode cld in childs)bk.RemoveChild(cld);
+                    foreach (XmlNode cld in childs)vers.RemoveChild(cld);
 
-                    Chapter = bk.ParentNode;
-                    Books2 = Chapter.ParentNode;
+                    Chapter = vers.ParentNode;
+                    Book = Chapter.ParentNode;
 
 
                     LineIndex++;
 
-                    Verse = bk.Attributes.GetNamedItem("vnumber").InnerText;
+                    VerseNumber = vers.Attributes.GetNamedItem("vnumber").InnerText;
                     ChaptNumber = Chapter.Attributes.GetNamedItem("cnumber").InnerText;
-                    BookNumber = Books2.Attributes.GetNamedItem("bnumber").InnerText;
+                    BookNumber = Book.Attributes.GetNamedItem("bnumber").InnerText;
                     BookName = FBookNames.GetBookName( BookNumber,ID , " ");
-                    Tmp = BookName + " " + ChaptNumber + ":" + Verse + sep + bk.InnerText;
+                    Line = BookName + " " + ChaptNumber + ":" + VerseNumber + sep + vers.InnerText;
                     // Lines are numbered from 1 in document order; an error is reported as one
                     // line with index "1".
-                    OnGetLine(this, e, Tmp, LineIndex.ToString());
+                    OnGetLine(this, e, Line, LineIndex.ToString());
 
                 }
             }
@@ -240,16 +240,16 @@ namespace CalveRix
             try
             {
                 XmlNode XmlBible = FXmlBible.DocumentElement;
-                XmlNode bnum = XmlBible.Attributes.GetNamedItem(myAttribute.ToString(),"");
-                if (bnum != null)
-                    bnum.Value = value;
+                XmlNode att = XmlBible.Attributes.GetNamedItem(myAttribute.ToString(),"");
+                if (att != null)
+                    att.Value = value;
                 else
                 {
-                    bnum = FXmlBible.CreateAttribute(myAttribute.ToString(), myAttribute.ToString(), "");
-                    bnum.Value = value;
+                    att = FXmlBible.CreateAttribute(myAttribute.ToString(), myAttribute.ToString(), "");
+                    att.Value = value;
                     lock (this)
                     {
-                        XmlBible.Attributes.SetNamedItem(bnum);
+                        XmlBible.Attributes.SetNamedItem(att);
                     }
                 }
                 isChanged = true;
@@ -267,8 +267,8 @@ namespace CalveRix
             try
             {
                 XmlNode XmlBible = FXmlBible.DocumentElement;
-                XmlNode bnum = XmlBible.Attributes.GetNamedItem(myAttribute.ToString(), "");
-                return bnum.Value;
+                XmlNode att = XmlBible.Attributes.GetNamedItem(myAttribute.ToString(), "");
+                return att.Value;
             }
             catch (Exception)
             {
@@ -287,8 +287,8 @@ namespace CalveRix
             try
             {
                 XmlNode XmlBook = FXmlBible.DocumentElement.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BookNumber + "']");
-                XmlNode bnum = XmlBook.Attributes.GetNamedItem(myAttribute.ToString(), "");
-                return bnum.Value;
+                XmlNode att = XmlBook.Attributes.GetNamedItem(myAttribute.ToString(), "");
+                return att.Value;
             }
             catch (Exception)
             {
@@ -306,14 +306,14 @@ namespace CalveRix
             try
             {
                 XmlNode XmlBook = FXmlBible.DocumentElement.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BookNumber + "']");
-                XmlNode bnum = XmlBook.Attributes.GetNamedItem(myAttribute.ToString(), "");
-                if (bnum != null)
-                    bnum.Value = value;
+                XmlNode att = XmlBook.Attributes.GetNamedItem(myAttribute.ToString(), "");
+                if (att != null)
+                    att.Value = value;
                 else
                 {
-                    bnum = FXmlBible.CreateAttribute(myAttribute.ToString(), myAttribute.ToString(), "");
-                    bnum.Value = value;
-                    XmlBook.Attributes.SetNamedItem(bnum);
+                    att = FXmlBible.CreateAttribute(myAttribute.ToString(), myAttribute.ToString(), "");
+                    att.Value = value;
+                    XmlBook.Attributes.SetNamedItem(att);
                 }
                 isChanged = true;
             }
@@ -451,23 +451,23 @@ namespace CalveRix
                 // Missing book, chapter and verse nodes are added at the end of their parent, so
                 // the document order is the order of the calls; an existing verse gets its text
                 // replaced.
-                XmlNode Books = XmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BookNumber + "']");
-                if (Books == null)
+                XmlNode Book = XmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BookNumber + "']");
+                if (Book == null)
                 {
-                    Books = FXmlBible.CreateNode(XmlNodeType.Element, "BIBLEBOOK","");
+                    Book = FXmlBible.CreateNode(XmlNodeType.Element, "BIBLEBOOK","");
                     XmlNode bnum = FXmlBible.CreateAttribute("bnumber");
                     bnum.Value = BookNumber;
-                    Books.Attributes.SetNamedItem(bnum);
-                    XmlBible.AppendChild(Books);
+                    Book.Attributes.SetNamedItem(bnum);
+                    XmlBible.AppendChild(Book);
                 }
-                XmlNode Chapter = Books.SelectSingleNode("descendant::CHAPTER[@cnumber='" + ChapterNumber + "']");
+                XmlNode Chapter = Book.SelectSingleNode("descendant::CHAPTER[@cnumber='" + ChapterNumber + "']");
                 if (Chapter == null)
                 {
                     Chapter = FXmlBible.CreateNode(XmlNodeType.Element, "CHAPTER","");
                     XmlNode cnum = FXmlBible.CreateAttribute("cnumber");
                     cnum.Value = ChapterNumber;
                     Chapter.Attributes.SetNamedItem(cnum);
-                    Books.AppendChild(Chapter);
+                    Book.AppendChild(Chapter);
                 }
 
                 XmlNode Verse = Chapter.SelectSingleNode("descendant::VERS[@vnumber='" + VersesNumber + "']");
@@ -498,8 +498,7 @@ namespace CalveRix
             try
             {               
                 OdbcConnection MyConnection = new OdbcConnection();
-                string x = "Driver={Microsoft Access Driver (*.mdb)};Dbq=" + Path2eSwordModul + ";Uid=''; Pwd=" + Pword;
-                MyConnection.ConnectionString = x;
+                MyConnection.ConnectionString = "Driver={Microsoft Access Driver (*.mdb)};Dbq=" + Path2eSwordModul + ";Uid=''; Pwd=" + Pword;
                 try
                 {
                     string SQLcommand = "SELECT Description from Details";
@@ -573,8 +572,7 @@ namespace CalveRix
                 else
                     LineCommand = "SELECT * FROM Bible WHERE [Book ID]=? AND (Scripture IS NOT NULL) order by [Book ID],Chapter,Verse";
                 OdbcConnection MyConnection = new OdbcConnection();
-                string x = "Driver={Microsoft Access Driver (*.mdb)};Dbq=" + Path2eSwordModul + ";Uid=''; Pwd=" + Pword;
-                MyConnection.ConnectionString = x;
+                MyConnection.ConnectionString = "Driver={Microsoft Access Driver (*.mdb)};Dbq=" + Path2eSwordModul + ";Uid=''; Pwd=" + Pword;
 
                 OdbcCommand myCommand = new OdbcCommand(LineCommand, MyConnection);
                 if (filterBook)
@@ -609,8 +607,7 @@ namespace CalveRix
             {
                 string LineCommand = "SELECT Buecher.ID,Buecher.name,Kapitel.Name,Verse.Name,Verse.Vers FROM Verse,Buecher,Kapitel WHERE Verse.kapitelID=Kapitel.KapitelID AND Kapitel.buchID=Buecher.BuchID ORDER BY Buecher.ID, Kapitel.Name,Verse.Name";
                 OdbcConnection MyConnection = new OdbcConnection();
-                string x = "Driver={Microsoft Paradox Driver (*.db )};DriverID=538;Fil=Paradox 5.X;DefaultDir=C:\\Programme\\BibelCarD\\DB\\;Dbq=C:\\Programme\\BibelCarD\\DB\\;CollatingSequence=ASCII";
-                MyConnection.ConnectionString = x;
+                MyConnection.ConnectionString = "Driver={Microsoft Paradox Driver (*.db )};DriverID=538;Fil=Paradox 5.X;DefaultDir=C:\\Programme\\BibelCarD\\DB\\;Dbq=C:\\Programme\\BibelCarD\\DB\\;CollatingSequence=ASCII";
                 OdbcCommand myCommand = new OdbcCommand(LineCommand, MyConnection);
 
                 MyConnection.Open();
@@ -692,7 +689,7 @@ namespace CalveRix
                 }
                 finally
                 {
-                    if (sr2 != null) ((IDisposable)sr2).Dispose();
+                    if (sr2 != null) sr2.Dispose();
                 }
             }
             catch (Exception) {  hasError = true; }
@@ -705,7 +702,7 @@ namespace CalveRix
         public void OsisBible2Zef(string Path2OsisXmlFile)
         {
             XmlDocument Bible = new XmlDocument();
-            XmlNodeList Verse;
+            XmlNodeList Verses;
             string Bnumber, Cnumber, VersesNumber;
             string delimStr = ".";
             char[] delimiter = delimStr.ToCharArray();
@@ -734,22 +731,22 @@ namespace CalveRix
 
                 // First tries verse elements with no namespace, then the OSIS namespace under
                 // osisText, and last verse elements with no namespace under an OSIS root.
-                Verse = Bible.DocumentElement.SelectNodes("descendant::verse");
-                if (Verse.Count == 0) //try with namespace as used in the original osis bibles
+                Verses = Bible.DocumentElement.SelectNodes("descendant::verse");
+                if (Verses.Count == 0) //try with namespace as used in the original osis bibles
                 {
                     XmlNamespaceManager nsmgr = new XmlNamespaceManager(Bible.NameTable);
                     nsmgr.AddNamespace("def", "http://www.bibletechnologies.net/2003/OSIS/namespace");
                     nsmgr.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
-                    Verse = Bible.DocumentElement.SelectNodes("/def:osis/def:osisText/descendant::def:verse", nsmgr);
+                    Verses = Bible.DocumentElement.SelectNodes("/def:osis/def:osisText/descendant::def:verse", nsmgr);
                 }
-                if (Verse.Count == 0) // namespace as used in kjv.xml
+                if (Verses.Count == 0) // namespace as used in kjv.xml
                 {
                     XmlNamespaceManager nsmgr = new XmlNamespaceManager(Bible.NameTable);
                     nsmgr.AddNamespace("osis", "http://www.bibletechnologies.net/2003/OSIS/namespace");
                     nsmgr.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
-                    Verse = Bible.DocumentElement.SelectNodes("/osis:osis/descendant::verse",nsmgr);
+                    Verses = Bible.DocumentElement.SelectNodes("/osis:osis/descendant::verse",nsmgr);
                 }
-                foreach (XmlNode ND in Verse)
+                foreach (XmlNode ND in Verses)
                 {
                     XmlNode attri;
                     attri = ND.Attributes.GetNamedItem("osisID");
@@ -937,7 +934,7 @@ namespace CalveRix
                 }
                 finally
                 {
-                    if (sr != null) ((IDisposable)sr).Dispose();
+                    if (sr != null) sr.Dispose();
                 }
                 // The tags are put in only after all verses exist, because AddAElement2Chapter
                 // places each one next to its VERS node and drops it when that node is missing.
@@ -975,16 +972,16 @@ namespace CalveRix
         {
             // EncodingName is read before the try, so an unset name throws out of Regex.Replace
             // into the caller's catch instead of giving a message.
-            Encoding latin1 = Encoding.GetEncoding(EncodingName);
+            Encoding encoding = Encoding.GetEncoding(EncodingName);
             try
             {
                 string value = m.Groups[0].ToString();
                 value = value.Replace("\\'", "");
                 // Base-16 parse of the two hex digits left after "\'" is stripped; "e4" gives byte
                 // 228.
-                byte x = Convert.ToByte(value, 16);
-                byte[] y = { x };
-                value = latin1.GetString(y);
+                byte code = Convert.ToByte(value, 16);
+                byte[] bytes = { code };
+                value = encoding.GetString(bytes);
                 return value;
             }
             catch (Exception Ex)
@@ -1027,10 +1024,9 @@ namespace CalveRix
                 outVers = outVers.Replace("{", " {");
                 outVers = outVers.Replace("}", " } ");
 
-                string Tstring = outVers;
                 string delimStr = " ";
                 char[] delimiter = delimStr.ToCharArray();
-                string[] split = Tstring.Split(delimiter);
+                string[] split = outVers.Split(delimiter);
 
                 ArrayList PreprocessString = new ArrayList();
                 ArrayList ProcessString = new ArrayList();
@@ -1245,14 +1241,13 @@ namespace CalveRix
                 inVers = inVers.Insert(inVers.IndexOf(" "), Aline);
             }
 
-            string Tstring = inVers;
             // Splitting on space and angle brackets turns "<f2>" into a bare "f2" token, which the
             // loop below matches by value.
             string delimStr = " <>";
             char[] delimiter = delimStr.ToCharArray();
             try
             {
-                string[] split = Tstring.Split(delimiter);
+                string[] split = inVers.Split(delimiter);
 
                 foreach (string wort in split)
                     if (wort!="")
@@ -1336,8 +1331,7 @@ namespace CalveRix
         private bool StrIsNumber(string str)
        {
 
-           string strHelp = str;
-           foreach(char ch in strHelp)
+           foreach(char ch in str)
                     if (!Char.IsDigit(ch))
                         return false;
            return true;
@@ -1353,8 +1347,7 @@ namespace CalveRix
         {
             string sep=":";
 
-            string strHelp = vers;
-            foreach (char ch in strHelp)
+            foreach (char ch in vers)
             {
                 if (ch == ':')
                 {
@@ -1525,9 +1518,8 @@ namespace CalveRix
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string err=ex.Message;
                 hasError = true;
             }
         }
@@ -1566,16 +1558,16 @@ namespace CalveRix
                 // Looks for an element of this kind already tied to the same verse through vref;
                 // if one is there a copy with the new text is added, so repeats are kept rather
                 // than replaced.
-                XmlNode  AktVers = FXmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BN + "']" + "/CHAPTER[@cnumber='" + CN + "']/" + Element.ToString() + "[@vref='" + VN + "']");
-                if (AktVers == null)
+                XmlNode  AktElement = FXmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BN + "']" + "/CHAPTER[@cnumber='" + CN + "']/" + Element.ToString() + "[@vref='" + VN + "']");
+                if (AktElement == null)
                 {
-                    AktVers = FXmlBible.CreateNode(XmlNodeType.Element, Element.ToString(), "");
+                    AktElement = FXmlBible.CreateNode(XmlNodeType.Element, Element.ToString(), "");
 
                     XmlNode vnAtt = FXmlBible.CreateAttribute("vref");
                     vnAtt.Value = VN;
-                    AktVers.Attributes.SetNamedItem(vnAtt);
+                    AktElement.Attributes.SetNamedItem(vnAtt);
 
-                    AktVers.InnerText = Line;
+                    AktElement.InnerText = Line;
                     XmlNode Vers = FXmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BN + "']" + "/CHAPTER[@cnumber='" + CN + "']/VERS[@vnumber='" + VN + "']");
 
                     XmlNode cpt = FXmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BN + "']" + "/CHAPTER[@cnumber='" + CN + "']");
@@ -1583,15 +1575,15 @@ namespace CalveRix
                     // before the verse, remarks and cross-references after it.
                     if (Vers != null)
                     {
-                        if (Element.ToString() == "CAPTION") cpt.InsertBefore(AktVers, Vers);
-                        if (Element.ToString() == "PROLOG") cpt.InsertBefore(AktVers, Vers);
-                        if (Element.ToString() == "REMARK") cpt.InsertAfter(AktVers, Vers);
-                        if (Element.ToString() == "XREF") cpt.InsertAfter(AktVers, Vers);
+                        if (Element.ToString() == "CAPTION") cpt.InsertBefore(AktElement, Vers);
+                        if (Element.ToString() == "PROLOG") cpt.InsertBefore(AktElement, Vers);
+                        if (Element.ToString() == "REMARK") cpt.InsertAfter(AktElement, Vers);
+                        if (Element.ToString() == "XREF") cpt.InsertAfter(AktElement, Vers);
                     }
                 }
                 else
                 {
-                    XmlNode akt = AktVers.Clone();
+                    XmlNode akt = AktElement.Clone();
                     akt.InnerText = Line;
                     XmlNode Vers = FXmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BN + "']" + "/CHAPTER[@cnumber='" + CN + "']/VERS[@vnumber='" + VN + "']");
                     XmlNode cpt = FXmlBible.SelectSingleNode("descendant::BIBLEBOOK[@bnumber='" + BN + "']" + "/CHAPTER[@cnumber='" + CN + "']");
@@ -1606,7 +1598,7 @@ namespace CalveRix
                 }
 
             }
-            catch (Exception Ex) { string tmpstr = Ex.Message; }
+            catch (Exception) { }
         }
 
         /// <summary>
@@ -1774,48 +1766,48 @@ namespace CalveRix
                     string[] split = fileName.Split(delimiter);
                     #region Book Anpassung
 
-                    string BookName = split[1];
+                    string BookNumber = split[1];
 
-                    if (BookName.StartsWith("00"))
-                        BookName=BookName.Remove(0, 2);
+                    if (BookNumber.StartsWith("00"))
+                        BookNumber=BookNumber.Remove(0, 2);
 
-                    if (BookName.StartsWith("0"))
-                        BookName = BookName.Remove(0, 1);
+                    if (BookNumber.StartsWith("0"))
+                        BookNumber = BookNumber.Remove(0, 1);
 
 
                     // The book number comes from the second part of a file name split on 'B' and
                     // 'K'. Numbers over 50 are moved down by 11, so 51 becomes 40; 40 to 50 are
                     // mapped one by one to the 67 to 79 range.
-                    int bn = Convert.ToInt16(BookName);
+                    int bn = Convert.ToInt16(BookNumber);
                     //bei Gute Nachricht Bibel
                     if (bn > 50)
                     {
                         bn -= 11;
-                        BookName = bn.ToString();
+                        BookNumber = bn.ToString();
                     }
                     else
-                        switch (BookName) 
+                        switch (BookNumber) 
                             {
-                                case "40": BookName = "69"; break;
-                                case "41": BookName = "67"; break;
-                                case "42": BookName = "75"; break;
-                                case "43": BookName = "72"; break;
-                                case "44": BookName = "73"; break;
-                                case "45": BookName = "68"; break;
-                                case "46": BookName = "70"; break;
-                                case "47": BookName = "71"; break;
-                                case "48": BookName = "79"; break;
-                                case "49": BookName = "74"; break;
-                                case "50": BookName = "76"; break;
+                                case "40": BookNumber = "69"; break;
+                                case "41": BookNumber = "67"; break;
+                                case "42": BookNumber = "75"; break;
+                                case "43": BookNumber = "72"; break;
+                                case "44": BookNumber = "73"; break;
+                                case "45": BookNumber = "68"; break;
+                                case "46": BookNumber = "70"; break;
+                                case "47": BookNumber = "71"; break;
+                                case "48": BookNumber = "79"; break;
+                                case "49": BookNumber = "74"; break;
+                                case "50": BookNumber = "76"; break;
                             }
 
                     #endregion
-                    string ChapterNames = split[2];
-                    if (ChapterNames.StartsWith("00"))
-                        ChapterNames=ChapterNames.Remove(0, 2);
+                    string ChapterNumber = split[2];
+                    if (ChapterNumber.StartsWith("00"))
+                        ChapterNumber=ChapterNumber.Remove(0, 2);
 
-                    if (ChapterNames.StartsWith("0"))
-                        ChapterNames = ChapterNames.Remove(0, 1);
+                    if (ChapterNumber.StartsWith("0"))
+                        ChapterNumber = ChapterNumber.Remove(0, 1);
 
                     StreamReader SR = new StreamReader(ST);
                     string aLine;
@@ -1848,7 +1840,7 @@ namespace CalveRix
                     SR.Close();
 
                     int chapterCount = 1;
-                    string delimStr1 = "";
+                    string VersText = "";
                     string aKey="0",zKey="-1",sKey="-1";
                     
                     foreach (string fHelp in AL)
@@ -1861,27 +1853,27 @@ namespace CalveRix
                         else
                         {
                             aKey="0";zKey="-1";sKey="-1";
-                            delimStr1 = fHelp.Trim();
-                            delimStr1 = delimStr1.Replace("</span>", "@");
-                            string[] split1 = delimStr1.Split(delimiter2);
+                            VersText = fHelp.Trim();
+                            VersText = VersText.Replace("</span>", "@");
+                            string[] split1 = VersText.Split(delimiter2);
                             // The verse key is taken from between 'V' and the next quote in the
                             // anchor name; the text is what follows the first "</span>", and a
                             // line without one throws and ends the whole import.
                             aKey = split1[0];
                             aKey = aKey.Substring(aKey.IndexOf("V")+1);
                             aKey = aKey.Substring(0, aKey.IndexOf("\""));
-                            delimStr1 = split1[1];
+                            VersText = split1[1];
                             // A range such as "3-5" is imported as verse 3 with enumber 5, and
                             // "(3-5) " is put in front of the text.
                             if (aKey.IndexOf("-") != -1)
                             {
-                                delimStr1 = "(" + aKey + ") " + delimStr1;
+                                VersText = "(" + aKey + ") " + VersText;
                                 zKey = aKey.Substring(aKey.IndexOf("-") + 1).Trim();
                                 aKey = aKey.Substring(0, aKey.IndexOf("-")).Trim();
                             }
 
-                            if (delimStr1.EndsWith("</a>"))
-                                delimStr1 = delimStr1.Remove(delimStr1.LastIndexOf("</a>"), 4);
+                            if (VersText.EndsWith("</a>"))
+                                VersText = VersText.Remove(VersText.LastIndexOf("</a>"), 4);
                             // A trailing letter such as the "b" in "4b" goes to the aix attribute;
                             // the number without it is the vnumber.
                             if (!StrIsNumber(aKey))
@@ -1890,14 +1882,14 @@ namespace CalveRix
                                 aKey = aKey.Substring(0, aKey.Length - 1);
                             }
 
-                            delimStr1 = delimStr1.Replace(">*", "*");
+                            VersText = VersText.Replace(">*", "*");
                             // Each link ending in "*" is replaced by the study note text from
                             // swv\<index>.htm under DirGNB.
-                            delimStr1 = System.Text.RegularExpressions.Regex.Replace(delimStr1, @"(?<swv><a class=[^>]*\*</a>)", me);
-                            delimStr1 = HtmlEntitiesToChar(delimStr1);
+                            VersText = System.Text.RegularExpressions.Regex.Replace(VersText, @"(?<swv><a class=[^>]*\*</a>)", me);
+                            VersText = HtmlEntitiesToChar(VersText);
                               
                             // Verses keyed "42,1" and "42,2" are skipped for file 24 chapter 43.
-                            if (BookName == "24" & ChapterNames == "43")
+                            if (BookNumber == "24" & ChapterNumber == "43")
                             {
                                if(aKey == "42,1") continue;
                                if(aKey == "42,2") continue;
@@ -1914,8 +1906,8 @@ namespace CalveRix
 
 
                             
-                            AddAVersesToBible(BookName, ChapterNames, aKey, delimStr1);
-                            AddEnumberAiX(BookName, ChapterNames, aKey, zKey, sKey);
+                            AddAVersesToBible(BookNumber, ChapterNumber, aKey, VersText);
+                            AddEnumberAiX(BookNumber, ChapterNumber, aKey, zKey, sKey);
                             // Headings gathered since the last verse are put in front of this
                             // verse; being used once, they are then cleared.
                             if (ALChapter.Count > 0)
@@ -1923,9 +1915,9 @@ namespace CalveRix
                                 foreach (string fHelp2 in ALChapter)
                                 {
                                     if (fHelp2.StartsWith("<CAPTION>"))
-                                        AddAElement2Chapter(BookName, ChapterNames, aKey, fHelp2, childChapter.CAPTION);
+                                        AddAElement2Chapter(BookNumber, ChapterNumber, aKey, fHelp2, childChapter.CAPTION);
                                     if (fHelp2.StartsWith("<PROLOG>"))
-                                        AddAElement2Chapter(BookName, ChapterNames, aKey, fHelp2, childChapter.PROLOG);
+                                        AddAElement2Chapter(BookNumber, ChapterNumber, aKey, fHelp2, childChapter.PROLOG);
                                 }
 
                                 ALChapter.Clear();
@@ -1936,10 +1928,9 @@ namespace CalveRix
                     }
                 }
             }
-            catch (Exception Ex)
+            catch (Exception)
             {
                 hasError = true;
-                string exMess = Ex.Message;
             }
 
         }
@@ -2021,7 +2012,7 @@ namespace CalveRix
                     }
                     finally
                     {
-                        if (sR != null) ((IDisposable)sR).Dispose();
+                        if (sR != null) sR.Dispose();
                     }
                 }
                 AT = Directory.GetFiles(Dir, "*.htmx");
@@ -2190,10 +2181,9 @@ namespace CalveRix
                     SR.Close();
                 }
             }
-            catch (Exception Ex)
+            catch (Exception)
             {
                 hasError = true;
-                string exMess = Ex.Message;
             }
         }
 
@@ -2376,10 +2366,9 @@ namespace CalveRix
 
                 }
             }
-            catch (Exception Ex)
+            catch (Exception)
             {
                 hasError = true;
-                string exMess = Ex.Message;
             }
         }
         private void EUEAddInfos()

@@ -120,25 +120,25 @@ namespace CalveRix
 
         public string GetBookName(string BookNumber, string ID, string Choice)
         {
-            string bnr = "not found";
+            string bname = "not found";
             try
             {
                 // A missing document element throws here, which the catch turns into "not found".
                 XmlNode nr = FXmlBnames.DocumentElement.SelectSingleNode("descendant::ID[@descr=" + XPathLiteral(ID) + "]/BOOK[@bnumber=" + XPathLiteral(BookNumber) + "]");
                 if (nr != null)
-                    if (Choice == "long") bnr = nr.InnerText; 
+                    if (Choice == "long") bname = nr.InnerText; 
                     else
                     {
                         XmlNode n = nr.Attributes.GetNamedItem("bshort");
                         // A BOOK lacking bshort throws here, and the result stays "not found".
-                        bnr = n.Value;
+                        bname = n.Value;
                     }
             }
             catch (Exception)
             {
             }
 
-            return bnr;
+            return bname;
         }
 
         public void GetDescriptionList(out ArrayList DescrListe)
